@@ -1,0 +1,134 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Resources;
+using System.Runtime.CompilerServices;
+
+namespace Cyotek.WebCopy.Client.Properties
+{
+    // ReSharper disable CheckNamespace
+
+    [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
+    internal class Resources
+    {
+        #region Fields
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        #endregion
+
+        #region Constructors
+
+        internal Resources()
+        {
+        }
+
+        #endregion
+
+        #region Properties
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManagerInstance
+        {
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(LocalizedText.ky(14036), typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
+        {
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+
+        internal static Bitmap FirstImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(13956), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap SecondImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(13975), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap ThirdImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14183), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap FourthImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14203), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap StatusBarImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14157), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap SixthImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14164), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap SeventhImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14142), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        internal static Bitmap EighthImage
+        {
+            get
+            {
+                object obj = ResourceManagerInstance.GetObject(LocalizedText.ky(14083), resourceCulture);
+                return (Bitmap)obj;
+            }
+        }
+
+        #endregion
+    }
+}
