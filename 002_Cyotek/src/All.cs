@@ -425,11 +425,11 @@ namespace Cyotek.WebCopy.LinkChecker
       // 405 status itself.
       if (flag)
       {
-        httpStatusCode = this.GetStatusCode(e.Uri, StringTable.GetString(29740));
+        httpStatusCode = this.GetStatusCode(e.Uri, StringTable.GetString(29744));
         if (httpStatusCode == HttpStatusCode.MethodNotAllowed)
         {
           if (!_includeSubdomains)
-            httpStatusCode = this.GetStatusCode(e.Uri, StringTable.GetString(29777));
+            httpStatusCode = this.GetStatusCode(e.Uri, StringTable.GetString(29720));
           else
             ++_errorCount;
         }

@@ -82,7 +82,7 @@ namespace Cyotek.WebCopy.LinkChecker
           {
             string path;
 
-            path = this.GetFileName(this.CommandLine[StringTable.GetString(29955)]);
+            path = this.GetFileName(this.CommandLine[StringTable.GetString(29716)]);
 
             new Web.Crawler.Ui.LinkMapExporter(crawler.Settings.LinkMap).ExportToCsv(path);
 
