@@ -61,6 +61,7 @@ namespace Cyotek.Net.Http
     string UserName { get; set; }
   }
 
+  [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
   public class ProxySettings : IProxySettings
   {
     /// <summary>The proxy server as address:port.</summary>

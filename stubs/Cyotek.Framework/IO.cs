@@ -36,6 +36,8 @@ namespace Cyotek.IO
 
 namespace Cyotek.Collections
 {
+  /// <summary>A list of strings, edited in a property grid as one line each.</summary>
+  [System.ComponentModel.Editor(typeof(FilterCollectionEditor), typeof(System.Drawing.Design.UITypeEditor))]
   public class FilterCollection : List<string>
   {
     public FilterCollection()
@@ -46,5 +48,32 @@ namespace Cyotek.Collections
       : base(items ?? new string[0])
     {
     }
+  }
+}
+
+namespace Cyotek.Collections
+{
+  using System.ComponentModel;
+  using System.Drawing.Design;
+  using System.Linq;
+  using System.Windows.Forms;
+
+  /// <summary>Edits a <see cref="FilterCollection"/> as text, one item a line.</summary>
+  public class FilterCollectionEditor : UITypeEditor
+  {
+    public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+    {
+      using (Form form = new Form { Text = context?.PropertyDescriptor?.DisplayName, Size = new System.Drawing.Size(400, 300), StartPosition = FormStartPosition.CenterParent })
+      {
+        TextBox textBox = new TextBox { Multiline = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Both, AcceptsReturn = true, Text = string.Join(Environment.NewLine, (IEnumerable<string>)value ?? new string[0]) };
+        Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+
+        form.Controls.AddRange(new Control[] { textBox, ok });
+
+        return form.ShowDialog() == DialogResult.OK ? new FilterCollection(textBox.Lines.Select(l => l.Trim()).Where(l => l.Length != 0)) : value;
+      }
+    }
+
+    public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) => UITypeEditorEditStyle.Modal;
   }
 }

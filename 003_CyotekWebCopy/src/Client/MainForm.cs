@@ -1506,16 +1506,16 @@ namespace Cyotek.WebCopy.Client
       {
         CommandToolStripStatusLabel label;
 
-        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(9333)];
+        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(12461)];
         // Zero counts and zero byte totals hide their labels instead of showing 0.
         label.Text = copier.PendingRequests == 0 ? string.Empty : copier.PendingRequests.ToString(CultureInfo.InvariantCulture);
         label.Visible = copier.PendingRequests > 0;
 
-        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(9285)];
+        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(15448)];
         label.Text = copier.TotalDownloadedBytes == 0L ? string.Empty : new FileSize(copier.TotalDownloadedBytes).ToString(ByteUnit.Automatic);
         label.Visible = copier.TotalDownloadedBytes > 0L;
 
-        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(9301)];
+        label = (CommandToolStripStatusLabel)this.StatusBar.Buttons[LocalizedText.ky(15532)];
 
         // A Started value of MinValue means no crawl has run, and the label is hidden.
         if (copier.Started > DateTime.MinValue)

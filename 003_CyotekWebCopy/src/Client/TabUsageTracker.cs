@@ -12,8 +12,9 @@ namespace Cyotek.WebCopy.Client
         public static void TrackTabUsage(TabPage page)
         {
             // Pages whose first control is an IViewerInterface are not counted, but pages with no
-            // controls are.
-            if (page != null && (page.Controls.Count == 0 || !(page.Controls[0] is IViewerInterface)))
+            // controls are. Names shorter than the 8 characters used below (such as hidden-string
+            // tokens) are not counted either.
+            if (page != null && page.Name.Length >= 8 && (page.Controls.Count == 0 || !(page.Controls[0] is IViewerInterface)))
             {
                 string name;
 

@@ -1,4 +1,5 @@
 using System;
+using Cyotek.Collections;
 using Cyotek.Net.Http;
 using Cyotek.Web.Crawler;
 

@@ -170,6 +170,23 @@ namespace Cyotek.Web.Crawler
       this.Canceled = true;
     }
 
+    /// <summary>Returns why the project's crawl would skip the address, or <see cref="SkipReason.None"/>.</summary>
+    public SkipReason CheckUri(Uri uri)
+    {
+      this.SetBaseUri();
+
+      return this.GetSkipReason(uri);
+    }
+
+    /// <summary>Requests the address as the project's crawl would.</summary>
+    public IHttpResponse TestRequest(Uri uri)
+    {
+      this.SetBaseUri();
+      this.ConfigureClient(this.Settings);
+
+      return this.Client.Get(uri);
+    }
+
     /// <summary>Resolves a link found in a document against the document's address; <c>null</c> for a fragment, script or data link.</summary>
     public static Uri ResolveLink(Uri baseUri, string value)
     {
@@ -197,14 +214,7 @@ namespace Cyotek.Web.Crawler
 
       try
       {
-        _baseUri = UriHelpers.CreateUri(settings.Uri);
-
-        if (!UriHelpers.IsHttpOrHttps(_baseUri))
-        {
-          throw new InvalidOperationException("The project has no http or https address to start from.");
-        }
-
-        _baseFolder = _baseUri.AbsolutePath.Substring(0, _baseUri.AbsolutePath.LastIndexOf('/') + 1);
+        this.SetBaseUri();
         settings.ScanIndex++;
         this.ConfigureClient(settings);
         this.PostForms(settings);
@@ -283,6 +293,18 @@ namespace Cyotek.Web.Crawler
     protected virtual void OnUriException(UriExceptionEventArgs e) => this.UriException?.Invoke(this, e);
 
     protected virtual void OnUriSkipped(UriSkippedEventArgs e) => this.UriSkipped?.Invoke(this, e);
+
+    private void SetBaseUri()
+    {
+      _baseUri = UriHelpers.CreateUri(this.Settings.Uri);
+
+      if (!UriHelpers.IsHttpOrHttps(_baseUri))
+      {
+        throw new InvalidOperationException("The project has no http or https address to start from.");
+      }
+
+      _baseFolder = _baseUri.AbsolutePath.Substring(0, _baseUri.AbsolutePath.LastIndexOf('/') + 1);
+    }
 
     private static bool ValidateCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
     {

@@ -10,6 +10,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Cyotek.Collections;
 using Cyotek.Net.Http;
+using Cyotek.Web.Crawler.Ui;
 
 namespace Cyotek.Web.Crawler
 {
@@ -95,35 +96,48 @@ namespace Cyotek.Web.Crawler
     public event PropertyChangedEventHandler PropertyChanged;
 
     /// <summary>Hosts crawled as part of the site.</summary>
+    [Category(WebCrawlerOptionPages.AdditionalHostsPage)]
     public FilterCollection AdditionalHosts { get => _additionalHosts; set => this.Set(ref _additionalHosts, value); }
 
+    [Category(WebCrawlerOptionPages.AdditionalUrisPage)]
     public UriListSource AdditionalUriSource { get => _additionalUriSource; set => this.Set(ref _additionalUriSource, value); }
 
     /// <summary>A file of further addresses to crawl, one a line.</summary>
+    [Category(WebCrawlerOptionPages.AdditionalUrisPage)]
     public string AdditionalUriSourceFile { get => _additionalUriSourceFile; set => this.Set(ref _additionalUriSourceFile, value); }
 
     /// <summary>Cookies sent with every request, as "name=value", or the names of cookie files.</summary>
+    [Category(WebCrawlerOptionPages.HeadersPage)]
     public FilterCollection Cookies { get => _cookies; set => this.Set(ref _cookies, value); }
 
     /// <summary>The file the cookies are written to after the crawl.</summary>
+    [Category(WebCrawlerOptionPages.HeadersPage)]
     public string CookieJarOutputFileName { get => _cookieJarOutputFileName; set => this.Set(ref _cookieJarOutputFileName, value); }
 
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public CrawlMode CrawlMode { get => _crawlMode; set => this.Set(ref _crawlMode, value); }
 
     /// <summary>Headers sent with every request, as "Name: value".</summary>
+    [Category(WebCrawlerOptionPages.HeadersPage)]
     public FilterCollection CustomHeaders { get => _customHeaders; set => this.Set(ref _customHeaders, value); }
 
+    [Category(WebCrawlerOptionPages.HeadersPage)]
     public bool DiscardSessionCookies { get => _discardSessionCookies; set => this.Set(ref _discardSessionCookies, value); }
 
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public bool DoNotAskForPasswords { get => _doNotAskForPasswords; set => this.Set(ref _doNotAskForPasswords, value); }
 
+    [Browsable(false)]
     public FeatureSupport FeatureSupport { get => _featureSupport; set => this.Set(ref _featureSupport, value); }
 
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public FollowModes FollowRedirects { get => _followRedirects; set => this.Set(ref _followRedirects, value); }
 
+    [Category(WebCrawlerOptionPages.FormsPage)]
     public FormInfoCollection Forms { get => _forms; set => this.Set(ref _forms, value); }
 
     [XmlIgnore]
+    [Browsable(false)]
     public LinkMap LinkMap { get; } = new LinkMap();
 
     [XmlArray("linkMap")]
@@ -144,12 +158,16 @@ namespace Cyotek.Web.Crawler
     }
 
     /// <summary>How many redirects in a row are followed.</summary>
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public int MaximumRedirectChainLinks { get => _maximumRedirectChainLinks; set => this.Set(ref _maximumRedirectChainLinks, value); }
 
+    [Category(WebCrawlerOptionPages.ProxyPage)]
     public ProxySettings Proxy { get => _proxy; set => this.Set(ref _proxy, value); }
 
+    [Category(WebCrawlerOptionPages.RulesPage)]
     public RuleCollection Rules { get => _rules; set => this.Set(ref _rules, value); }
 
+    [Category(WebCrawlerOptionPages.HeadersPage)]
     public bool SaveHeaders { get => _saveHeaders; set => this.Set(ref _saveHeaders, value); }
 
     /// <summary>The number of the latest crawl.</summary>
@@ -157,15 +175,20 @@ namespace Cyotek.Web.Crawler
     public int ScanIndex { get => _scanIndex; set => this.Set(ref _scanIndex, value); }
 
     /// <summary>The address the crawl starts from.</summary>
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public string Uri { get => _uri; set => this.Set(ref _uri, value); }
 
+    [Category(WebCrawlerOptionPages.UserAgentPage)]
     public bool UseDefaultUserAgent { get => _useDefaultUserAgent; set => this.Set(ref _useDefaultUserAgent, value); }
 
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public bool UseExternalLogin { get => _useExternalLogin; set => this.Set(ref _useExternalLogin, value); }
 
     /// <summary>Asks for each address's headers (HEAD) before downloading it.</summary>
+    [Category(WebCrawlerOptionPages.CrawlingPage)]
     public bool UseHeaderChecking { get => _useHeaderChecking; set => this.Set(ref _useHeaderChecking, value); }
 
+    [Category(WebCrawlerOptionPages.UserAgentPage)]
     public string UserAgent { get => _userAgent; set => this.Set(ref _userAgent, value); }
 
     protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
@@ -199,20 +222,25 @@ namespace Cyotek.Web.Crawler
     private bool _flattenWebsiteDirectories;
     private string _saveFolder;
 
+    [Category(WebCrawlerOptionPages.CopyPage)]
     public bool CreateFolderForDomain { get => _createFolderForDomain; set => this.Set(ref _createFolderForDomain, value); }
 
     /// <summary>Leaves the links of the saved files as they were.</summary>
+    [Category(WebCrawlerOptionPages.CopyPage)]
     public bool DisableUriRemapping { get => _disableUriRemapping; set => this.Set(ref _disableUriRemapping, value); }
 
+    [Category(WebCrawlerOptionPages.CopyPage)]
     public bool EmptySaveFolderBeforeCrawl { get => _emptySaveFolderBeforeCrawl; set => this.Set(ref _emptySaveFolderBeforeCrawl, value); }
 
     /// <summary>Saves every file into one folder.</summary>
+    [Category(WebCrawlerOptionPages.CopyPage)]
     public bool FlattenWebsiteDirectories { get => _flattenWebsiteDirectories; set => this.Set(ref _flattenWebsiteDirectories, value); }
 
     [XmlIgnore]
     [Browsable(false)]
     public bool IsDirty { get; set; }
 
+    [Category(WebCrawlerOptionPages.CopyPage)]
     public string SaveFolder { get => _saveFolder; set => this.Set(ref _saveFolder, value); }
 
     [XmlAttribute("version")]
@@ -220,6 +248,18 @@ namespace Cyotek.Web.Crawler
     public int Version { get; set; }
 
     private static XmlSerializer Serializer => _serializer ?? (_serializer = new XmlSerializer(typeof(WebCopyProject)));
+
+    /// <summary>Returns a copy of the project, read back from its XML.</summary>
+    public WebCopyProject Clone()
+    {
+      using (MemoryStream stream = new MemoryStream())
+      {
+        Serializer.Serialize(stream, this);
+        stream.Position = 0;
+
+        return (WebCopyProject)Serializer.Deserialize(stream);
+      }
+    }
 
     public static bool IsProject(string fileName)
     {

@@ -28,6 +28,48 @@ namespace Cyotek.WebCopy.Client.Properties
 
         #endregion
 
+        #region Texts
+
+        internal const string ABOUT_CAPTION = "Completed";
+
+        internal const string ABOUT_CAPTION_FAILEDDOWNLOAD = "The task did not complete";
+
+        internal const string ABOUT_CAPTION_FAILEDDOWNLOAD_RELEASE = "The task did not complete";
+
+        internal const string ABOUT_CAPTION_SUCCESSDOWNLOAD = "The task completed";
+
+        internal const string ABOUT_CAPTION_SUCCESSDOWNLOAD_RELEASE = "The task completed";
+
+        internal const string ABOUT_CLOSE = "Close";
+
+        internal const string ABOUT_DONATE = "Donate";
+
+        internal const string ABOUT_DONATE_NOTE = "If this program is useful to you, please consider a donation.";
+
+        internal const string ABOUT_DOWNLOADEDSIZE = "Downloaded size:";
+
+        internal const string ABOUT_ELAPSEDTIME = "Elapsed time:";
+
+        internal const string ABOUT_ENDTIME = "End time:";
+
+        internal const string ABOUT_FILES = "Files downloaded:";
+
+        internal const string ABOUT_ISSUES = "Issues";
+
+        internal const string ABOUT_STARTTIME = "Start time:";
+
+        internal const string ABOUT_STATUS = "Error report";
+
+        internal const string ABOUT_TITLE = "Completed";
+
+        internal const string ABOUT_VALUE = "0";
+
+        internal const string COMMAND_NEWFILE_NAME = "ImportProjectWizard";
+
+        internal const string COMMAND_NEWFILE_TEXT = "&Blank Project";
+
+        #endregion
+
         #region Properties
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
