@@ -44,11 +44,20 @@ namespace Cyotek.ExceptionHandler
 
 namespace Cyotek.Media.Audio.Common
 {
+  /// <summary>Plays the system's sounds on Windows. On other systems it plays nothing: Mono's player spins forever on a machine without a sound card.</summary>
   public static class AudioResourcePlayer
   {
-    public static void PlayFailed() => SystemSounds.Hand.Play();
+    public static void PlayFailed() => Play(SystemSounds.Hand);
 
-    public static void PlaySuccess() => SystemSounds.Asterisk.Play();
+    public static void PlaySuccess() => Play(SystemSounds.Asterisk);
+
+    private static void Play(SystemSound sound)
+    {
+      if (Environment.OSVersion.Platform != PlatformID.Unix)
+      {
+        sound.Play();
+      }
+    }
   }
 }
 

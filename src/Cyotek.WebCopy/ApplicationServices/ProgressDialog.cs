@@ -56,18 +56,21 @@ namespace Cyotek.WebCopy.ApplicationServices
 
     public int Value { get => _progressBar.Value; set => _progressBar.Value = Math.Max(0, Math.Min(value, _progressBar.Maximum)); }
 
-    /// <summary>Shows the dialog over the owner after the delay, unless it is closed before.</summary>
+    /// <summary>Shows the dialog over the owner after the delay, unless it is closed before; while the bar is paused (a prompt is open) it waits.</summary>
     public void SetupDelayedShow(IWin32Window owner, int delay)
     {
       Timer timer = new Timer { Interval = delay };
 
       timer.Tick += (sender, e) =>
       {
-        timer.Dispose();
-
-        if (!this.IsDisposed && !this.Visible)
+        if (this.ProgressBarState != ProgressBarState.Paused)
         {
-          this.Show(owner);
+          timer.Dispose();
+
+          if (!this.IsDisposed && !this.Visible)
+          {
+            this.Show(owner);
+          }
         }
       };
       timer.Start();

@@ -62,6 +62,9 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       }
     }
 
+    /// <summary>True while the window's controls are disabled, e.g. during a long task.</summary>
+    public bool IsBusy { get; private set; }
+
     public bool IsDirty
     {
       get => _isDirty;
@@ -291,7 +294,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     /// <summary>Enables or disables the window's commands, e.g. while it is busy.</summary>
     protected virtual void SetControlState(bool enabled)
     {
-      Command.Busy = !enabled;
+      this.IsBusy = !enabled;
       this.UseWaitCursor = !enabled;
       CommandBindings.Update();
     }

@@ -96,12 +96,10 @@ namespace Cyotek.ApplicationServices.Commands
       this.Text = this.Name.EndsWith("Command") ? this.Name.Substring(0, this.Name.Length - 7) : this.Name;
     }
 
-    /// <summary>True while the application is busy; most commands are disabled then.</summary>
-    public static bool Busy { get; set; }
-
     public virtual bool Checked => false;
 
-    public bool Enabled => (!Busy || this.EnabledWhenBusy) && this.CanExecute();
+    /// <summary>Most commands are disabled while the application is busy.</summary>
+    public bool Enabled => (!(Application?.IsBusy ?? false) || this.EnabledWhenBusy) && this.CanExecute();
 
     public virtual Image Image => ImageResources.GetImage(this.ImageResourceAssembly, this.Name);
 

@@ -74,22 +74,24 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       this.Image = command.Image ?? this.Image;
       toolTip.SetToolTip(this, command.Text.Replace("&", string.Empty));
       this.Click += (sender, e) => command.Execute(CommandSource.Button);
-      CommandBindings.Add(() => this.Enabled = command.Enabled);
+      CommandBindings.Add(this, () => this.Enabled = command.Enabled);
     }
   }
 
-  /// <summary>Binds a text box's text to a text command both ways.</summary>
+  /// <summary>Binds a text box's text to a text command both ways: what the user types goes to the command, a changed value comes back.</summary>
   internal static class TextCommandBinding
   {
     public static void Attach(Control control, ITextCommand command, ToolTip toolTip, bool delayed)
     {
       Timer timer = new Timer { Interval = 500 };
+      bool edited = false;
       Action update = () =>
       {
         timer.Stop();
 
-        if (control.Text != (command.Value ?? string.Empty))
+        if (edited)
         {
+          edited = false;
           command.Value = control.Text;
         }
       };
@@ -99,23 +101,26 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       control.Leave += (sender, e) => update();
       control.TextChanged += (sender, e) =>
       {
-        if (delayed && control.Focused)
+        if (control.Focused || CommandBindings.GetActiveControl(control.FindForm()) == control)
         {
+          edited = true;
           timer.Stop();
           timer.Start();
-        }
-        else
-        {
-          update();
+
+          if (!delayed)
+          {
+            update();
+          }
         }
       };
-      CommandBindings.Add(() =>
+      CommandBindings.Add(control, () =>
       {
         control.Enabled = command.Enabled;
 
-        if (!control.Focused && !timer.Enabled && control.Text != (command.Value ?? string.Empty))
+        if (!edited && control.Text != (command.Value ?? string.Empty))
         {
           control.Text = command.Value ?? string.Empty;
+          edited = false;
         }
       });
     }

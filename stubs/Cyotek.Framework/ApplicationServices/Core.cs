@@ -154,6 +154,7 @@ namespace Cyotek.ApplicationServices
       string fileName;
 
       Initialize(mode, settings);
+      ServiceManager.Current.CommandManager.RegisterAssembly(mainForm.Assembly);
       form = (ApplicationForm)Activator.CreateInstance(mainForm);
 
       foreach (Type type in form.GetType().GetInterfaces().Concat(new[] { typeof(ApplicationForm), form.GetType() }))

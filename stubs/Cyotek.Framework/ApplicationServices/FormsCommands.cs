@@ -15,12 +15,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms.Commands
 
     protected static Control GetFocusedControl()
     {
-      Control control = Application?.ActiveControl;
-
-      while (control is ContainerControl container && container.ActiveControl != null)
-      {
-        control = container.ActiveControl;
-      }
+      Control control = Application == null ? null : CommandBindings.GetActiveControl(Application);
 
       return control is TextBoxBase || control is ComboBox ? control : null;
     }

@@ -2,6 +2,7 @@
 // state follows the command's.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
@@ -57,11 +58,12 @@ namespace Cyotek.ApplicationServices.Windows.Forms
   /// <summary>Keeps the bound menu items, buttons and boxes in step with their commands whenever the application is idle.</summary>
   public static class CommandBindings
   {
-    private static readonly List<Action> _updates = new List<Action>();
+    private static readonly List<KeyValuePair<Component, Action>> _updates = new List<KeyValuePair<Component, Action>>();
 
     private static bool _attached;
 
-    public static void Add(Action update)
+    /// <summary>Runs the update now and whenever the application is idle, until the owner is disposed.</summary>
+    public static void Add(Component owner, Action update)
     {
       if (!_attached)
       {
@@ -69,11 +71,37 @@ namespace Cyotek.ApplicationServices.Windows.Forms
         System.Windows.Forms.Application.Idle += (sender, e) => Update();
       }
 
-      _updates.Add(update);
+      _updates.Add(new KeyValuePair<Component, Action>(owner, update));
       update();
     }
 
-    public static void Update() => _updates.ToList().ForEach(update => update());
+    public static void Update()
+    {
+      foreach (KeyValuePair<Component, Action> binding in _updates.ToList())
+      {
+        if ((binding.Key as Control)?.IsDisposed ?? (binding.Key as ToolStripItem)?.IsDisposed ?? false)
+        {
+          _updates.Remove(binding);
+        }
+        else
+        {
+          binding.Value();
+        }
+      }
+    }
+
+    /// <summary>Returns the innermost active control of a window (or other container).</summary>
+    public static Control GetActiveControl(ContainerControl container)
+    {
+      Control control = container;
+
+      while (control is ContainerControl inner && inner.ActiveControl != null)
+      {
+        control = inner.ActiveControl;
+      }
+
+      return control == container ? null : control;
+    }
 
     /// <summary>Fills the item's drop-down from the source each time it opens.</summary>
     public static void AttachDropDown(ToolStripMenuItem item, Func<IEnumerable<ToolStripItem>> source)
@@ -133,7 +161,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
           item.Click += (sender, e) => command.Execute(CommandSource.Menu);
         }
 
-        CommandBindings.Add(() =>
+        CommandBindings.Add(item, () =>
         {
           item.Enabled = command.Enabled;
           item.Checked = command.Checked;
@@ -165,7 +193,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     public ToolStripItem AddToggleMenu(ICommand command) => _menu.AddToggleMenu(command);
 
-    protected override void OnOpening(System.ComponentModel.CancelEventArgs e)
+    protected override void OnOpening(CancelEventArgs e)
     {
       CommandBindings.Update();
       base.OnOpening(e);
@@ -186,7 +214,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
       button.DisplayStyle = showText || button.Image == null ? ToolStripItemDisplayStyle.ImageAndText : ToolStripItemDisplayStyle.Image;
       button.Click += (sender, e) => command.Execute(CommandSource.Toolbar);
-      CommandBindings.Add(() =>
+      CommandBindings.Add(button, () =>
       {
         button.Enabled = command.Enabled;
         button.Checked = toggle && command.Checked;

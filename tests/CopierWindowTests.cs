@@ -1,0 +1,259 @@
+extern alias gui;
+
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Cyotek.ApplicationServices;
+using Cyotek.ApplicationServices.Commands;
+using Cyotek.ApplicationServices.Windows.Forms;
+using Cyotek.ApplicationServices.Windows.Forms.Commands;
+using Cyotek.Web.Crawler;
+using Cyotek.Web.Crawler.Ui;
+using Cyotek.WebCopy.ApplicationServices;
+using Cyotek.WebCopy.ApplicationServices.Commands;
+using Xunit;
+using AboutDialog = gui::Cyotek.WebCopy.Client.AboutDialog;
+using MainForm = gui::Cyotek.WebCopy.Client.MainForm;
+
+namespace Cyotek.Tests
+{
+  /// <summary>The jobs of the desktop copier, through its real window, menus and commands.</summary>
+  [Collection("GUI")]
+  public sealed class CopierWindowTests : IDisposable
+  {
+    private readonly string _folder = System.IO.Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gui-" + Guid.NewGuid().ToString("N"))).FullName;
+
+    private readonly TestServer _server = new TestServer();
+
+    public CopierWindowTests()
+    {
+      _server.Pages["/"] = TestServer.Html("<html><head><title>Home</title></head><body><a href=\"a.html\">A</a> <a href=\"gone.html\">Gone</a> <a href=\"http://localhost:1/x\">X</a> <img src=\"i.png\"></body></html>");
+      _server.Pages["/a.html"] = TestServer.Html("<html><head><title>A</title></head><body><a href=\"/\">Home</a></body></html>");
+      _server.Pages["/i.png"] = TestServer.Text("image/png", "PNG");
+    }
+
+    private IWebCopyApplication Application => (IWebCopyApplication)this.App.Form;
+
+    private GuiApp App { get; set; }
+
+    public void Dispose()
+    {
+      this.App?.Dispose();
+      _server.Dispose();
+      System.IO.Directory.Delete(_folder, true);
+    }
+
+    [Fact]
+    public void StartShowsTheMenusToolbarsAndTabs()
+    {
+      this.Start();
+
+      Assert.Equal(new[] { "File", "Edit", "Tasks", "Reports", "View", "Tools", "Help" }, this.App.Do(() => this.App.Form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text.Replace("&", string.Empty)).ToArray()));
+      Assert.Equal(4, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CommandToolStrip>().Count()));
+      Assert.Equal(6, this.App.Do(() => this.Tabs.TabPages.Count));
+      Assert.NotNull(ServiceManager.Current.CommandManager[typeof(AboutCommand)]);
+      Assert.Null(this.Application.Project.Uri);
+    }
+
+    [Fact]
+    public void CommandLineOpensTheProjectAndRunsTheCopy()
+    {
+      WebCopyProject project = new WebCopyProject { Uri = _server.BaseUri.ToString(), SaveFolder = _folder };
+
+      project.Write(Path.Combine(_folder, "site.cwp"));
+
+      ProgramRun run = ProgramRun.Start("CyotekWebCopy.exe", _folder, "site.cwp", "--download", "--quiet", "--quit");
+
+      Assert.Equal(0, run.ExitCode);
+      Assert.True(File.Exists(Path.Combine(_folder, "127.0.0.1", "a.html")));
+    }
+
+    [Fact]
+    public void ProjectsAreEditedSavedReopenedAndProtected()
+    {
+      string fileName = Path.Combine(_folder, "p.cwp");
+      ComboBox address;
+      TextBox folder;
+
+      this.Start();
+      address = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<gui::Cyotek.WebCopy.Client.AutoCompleteComboBox>().Single());
+      folder = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CommandTextBox>().Single());
+      this.App.Do(() =>
+      {
+        address.Select();
+        address.Text = _server.BaseUri.ToString();
+        folder.Select();
+      });
+
+      Assert.Equal(_server.BaseUri.ToString(), this.Application.Project.Uri);
+      Assert.True(((IDirty)this.App.Form).IsDirty);
+      this.App.Do(() => this.Application.Project.SaveFolder = _folder);
+      this.App.WaitFor(() => folder.Text == _folder);
+
+      this.Execute(typeof(SaveFileAsCommand), fileName);
+      Assert.False(((IDirty)this.App.Form).IsDirty);
+      this.Execute(typeof(gui::Cyotek.WebCopy.Client.ImportProjectWizardCommand), null);
+      Assert.Null(this.Application.Project.Uri);
+      this.Execute(typeof(OpenFileCommand), fileName);
+      Assert.Equal(_folder, this.Application.Project.SaveFolder);
+      Assert.Equal(fileName, ((ApplicationForm)this.App.Form).RecentFiles.First());
+
+      this.App.Do(() => this.Application.Project.Uri = "http://127.0.0.1/other");
+      this.App.Post(() => this.App.Form.Close());
+      this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Count > 1);
+      this.App.Do(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().CancelButton?.PerformClick());
+      this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Count == 1);
+      Assert.True(this.App.Do(() => this.App.Form.Visible));
+    }
+
+    [Fact]
+    public void CopyShowsItsProgressResultsAndCompletion()
+    {
+      AboutDialog dialog;
+
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString(), SaveFolder = _folder }));
+      this.Execute(typeof(CopyWebsiteCommand), null);
+      dialog = this.App.OpenForm<AboutDialog>();
+
+      Assert.True(File.Exists(Path.Combine(_folder, "127.0.0.1", "index.html")));
+      Assert.Equal(5, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<ResultsListView>().Single().Items.Count));
+      Assert.Single(this.App.Do(() => dialog.Controls.OfType<Cyotek.Windows.Forms.CommandLinkEx>().Where(c => c.Tag is PostCopyAction).ToArray()));
+      Assert.Equal(new FileSize(this.Application.WebsiteCopier.TotalDownloadedBytes).ToString(), this.App.Do(() => ((ApplicationForm)this.App.Form).StatusBar.Buttons[LocalizedText.ky(15448)].Text));
+      Assert.Equal(3, this.Application.WebsiteCopier.DownloadCount);
+    }
+
+    [Fact]
+    public void CancelingTheProgressStopsTheCopy()
+    {
+      _server.Handler = request =>
+      {
+        Thread.Sleep(400);
+
+        return request.Path.StartsWith("/p") ? TestServer.Html("<a href=\"/p" + (int.Parse(request.Path.Substring(2)) + 1) + "\">next</a>") : null;
+      };
+      _server.Pages["/"] = TestServer.Html("<a href=\"/p1\">1</a>");
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString(), SaveFolder = _folder }));
+      this.Execute(typeof(CopyWebsiteCommand), null);
+      ProgressDialog progress = this.App.OpenForm<ProgressDialog>();
+
+      this.App.Post(() => progress.Controls.OfType<Button>().Single().PerformClick());
+      this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name.Contains("MessageBox")));
+      this.App.Do(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().AcceptButton.PerformClick());
+      this.App.WaitFor(() => !((ApplicationForm)this.App.Form).IsBusy);
+
+      Assert.True(this.Application.WebsiteCopier.Canceled);
+      Assert.Empty(System.Windows.Forms.Application.OpenForms.OfType<AboutDialog>());
+    }
+
+    [Fact]
+    public void ScansFillTheTabsAndShowTheDifferences()
+    {
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
+      this.Scan();
+
+      Assert.Equal(new[] { _server.BaseUri + "gone.html" }, this.LoadTab<PageErrorsListView>());
+      Assert.Equal(new[] { "http://localhost:1/x" }, this.LoadTab<SkippedPagesListView>());
+      Assert.Equal(new[] { _server.BaseUri.ToString(), _server.BaseUri + "a.html" }, this.LoadTab<PagesListView>());
+      Assert.Contains(this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single().Nodes[0].Text), _server.BaseUri.Authority);
+
+      _server.Pages["/"] = TestServer.Html("<a href=\"b.html\">B</a>");
+      _server.Pages["/b.html"] = TestServer.Html("B");
+      this.Scan();
+
+      Assert.Equal(new[] { _server.BaseUri + "a.html", _server.BaseUri + "gone.html", "http://localhost:1/x", _server.BaseUri + "i.png", _server.BaseUri + "b.html" }, this.LoadTab<CrawlDifferencesListView>());
+      Assert.Equal(((WebCopyAppSettings)ServiceManager.Current.Settings).NewItemColor, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CrawlDifferencesListView>().Single().Items[4].ForeColor));
+
+      this.App.Do(() =>
+      {
+        ResultsListView results = ((ApplicationForm)this.App.Form).GetControls<ResultsListView>().Single();
+
+        this.Tabs.SelectedIndex = 0;
+        results.Items[0].Selected = true;
+        typeof(System.Windows.Forms.ListView).GetMethod("OnItemActivate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(results, new object[] { EventArgs.Empty });
+      });
+      Assert.Equal(_server.BaseUri.ToString(), this.App.OpenForm<LinkInfoPropertiesDialog>().Text);
+    }
+
+    [Fact]
+    public void AServerAskingForCredentialsGetsThemOnRetry()
+    {
+      BasicAuthenticationDialog dialog;
+
+      _server.Handler = request => request.Headers.TryGetValue("Authorization", out string value) && value == "Basic dTpw" ? TestServer.Html("secret") : new TestServer.Response { Status = 401, Headers = { ["WWW-Authenticate"] = "Basic realm=\"r\"" } };
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
+      this.Execute(typeof(AnalyzeWebsiteCommand), null);
+      dialog = this.App.OpenForm<BasicAuthenticationDialog>();
+      this.App.Do(() =>
+      {
+        TextBox[] fields = dialog.Controls[0].Controls.OfType<TextBox>().ToArray();
+
+        fields[0].Text = "u";
+        fields[1].Text = "p";
+        dialog.AcceptButton.PerformClick();
+      });
+      this.App.Do(this.App.OpenForm<AboutDialog>().Close);
+
+      Assert.Equal(Net.Http.HttpStatusCode.OK, this.Application.Project.LinkMap[_server.BaseUri].HttpStatus);
+    }
+
+    [Theory]
+    [InlineData(CopyPhase.Copy, true, false, false, "The task completed", Cyotek.Windows.Forms.SystemIcon.Information)]
+    [InlineData(CopyPhase.Analyze, true, true, false, "The task completed", Cyotek.Windows.Forms.SystemIcon.Warning)]
+    [InlineData(CopyPhase.Copy, false, false, false, "The task did not complete", Cyotek.Windows.Forms.SystemIcon.Error)]
+    [InlineData(CopyPhase.Copy, true, false, true, "The task did not complete", Cyotek.Windows.Forms.SystemIcon.Information)]
+    public void CompletionWindowCaptionAndIconFollowTheResult(CopyPhase phase, bool succeeded, bool crawlFinished, bool crawlFailed, string caption, Cyotek.Windows.Forms.SystemIcon icon)
+    {
+      WebsiteCopier copier = new WebsiteCopier(new WebCopyProject());
+
+      typeof(WebCrawler).GetProperty(nameof(WebCrawler.CrawlFailed)).SetValue(copier, crawlFailed);
+      this.Start();
+      this.App.Do(() =>
+      {
+        using (AboutDialog dialog = new AboutDialog { Phase = phase, Succeeded = succeeded, CrawlFinished = crawlFinished, WebsiteCopier = copier, Project = (WebCopyProject)copier.Settings })
+        {
+          dialog.Show();
+
+          Assert.Equal(caption, dialog.Controls.OfType<Cyotek.Windows.Forms.HeaderLabel>().Single().Text);
+          Assert.Equal(icon, dialog.Controls.OfType<Cyotek.Windows.Forms.SystemIconBox>().Single().Icon);
+          Assert.Equal(crawlFinished, dialog.Controls.OfType<Cyotek.Windows.Forms.SimpleLabel>().Single().Visible);
+        }
+      });
+    }
+
+    private TabControl Tabs => ((ApplicationForm)this.App.Form).GetControls<TabbedViewHost>().Single();
+
+    private void Execute(Type command, object parameter) => this.App.Do(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, parameter));
+
+    /// <summary>Selects the tab that holds the list and returns the addresses the list loaded.</summary>
+    private string[] LoadTab<T>() where T : LinkInfoListView
+    {
+      return this.App.Do(() =>
+      {
+        T list = ((ApplicationForm)this.App.Form).GetControls<T>().Single();
+
+        this.Tabs.SelectedTab = (TabPage)list.Parent;
+
+        return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+      });
+    }
+
+    private void Scan()
+    {
+      AboutDialog dialog;
+
+      this.Execute(typeof(AnalyzeWebsiteCommand), null);
+      dialog = this.App.OpenForm<AboutDialog>();
+      this.App.Do(() => dialog.Close());
+    }
+
+    private void Start() => this.App = new GuiApp(typeof(MainForm).Assembly, () => ServiceManager.Current.GetService<ApplicationForm>());
+  }
+}
