@@ -124,7 +124,8 @@ namespace Cyotek.WebCopy.LinkChecker
     {
       base.OnAnalyzed(e);
 
-      _eventSubscriber.Dispose();
+      // A second run has no subscriber left to dispose.
+      _eventSubscriber?.Dispose();
       _eventSubscriber = null;
     }
 
