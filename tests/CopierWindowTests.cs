@@ -13,6 +13,8 @@ using Cyotek.ApplicationServices.Windows.Forms;
 using Cyotek.ApplicationServices.Windows.Forms.Commands;
 using Cyotek.Web.Crawler;
 using Cyotek.Web.Crawler.Ui;
+using Cyotek.Web.Crawler.Ui.Commands;
+using Cyotek.Windows.Forms.IndirectUi.Editors;
 using Cyotek.WebCopy.ApplicationServices;
 using Cyotek.WebCopy.ApplicationServices.Commands;
 using Xunit;
@@ -228,6 +230,75 @@ namespace Cyotek.Tests
       });
     }
 
+    [Fact]
+    public void ProjectPropertiesEditTheProjectOnlyWhenAccepted()
+    {
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
+      this.EditProperties(typeof(RulesEditorCommand), WebCrawlerOptionPages.RulesPage, dialog => dialog.CancelButton);
+
+      Assert.Empty(this.Application.Project.Rules);
+
+      this.EditProperties(typeof(RulesEditorCommand), WebCrawlerOptionPages.RulesPage, dialog => dialog.AcceptButton);
+      this.Scan();
+
+      Assert.True(((IDirty)this.App.Form).IsDirty);
+      Assert.Equal("gone", this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<RulesListView>().Single().Items[0].Text));
+      Assert.Equal(SkipReason.Excluded, this.Application.Project.LinkMap[new Uri(_server.BaseUri, "gone.html")].SkipReason);
+    }
+
+    [Fact]
+    public void ToolsOptionsSaveTheSettingsThatTheWindowApplies()
+    {
+      WebCopyAppSettings settings;
+      int size;
+
+      this.Start();
+      settings = (WebCopyAppSettings)ServiceManager.Current.Settings;
+      size = settings.HttpBufferSize;
+
+      try
+      {
+        this.App.Post(() => ServiceManager.Current.CommandManager[typeof(ToolsOptionsCommand)].Execute(CommandSource.Menu, null));
+        OptionsDialog dialog = this.App.OpenForm<OptionsDialog>();
+
+        this.App.Do(() =>
+        {
+          System.Windows.Forms.ListBox pages = dialog.Controls.OfType<System.Windows.Forms.ListBox>().Single();
+          Func<OptionPage, UiSettingEditor[]> editors = page => page.Controls[0].Controls.OfType<System.Windows.Forms.GroupBox>().SelectMany(box => box.Controls[0].Controls.OfType<UiSettingEditor>()).ToArray();
+
+          Assert.Equal(LocalizedText.ky(15536), dialog.Text);
+          pages.SelectedItem = pages.Items.Cast<OptionPage>().Single(page => editors(page).Any(editor => editor.AttachedSetting.Name == LocalizedText.ky(13838)));
+          editors(dialog.SelectedPage).Single(editor => editor.AttachedSetting.Name == LocalizedText.ky(13838)).Controls.OfType<NumericUpDown>().Single().Value = size + 1;
+          dialog.AcceptButton.PerformClick();
+        });
+        this.App.WaitFor(() => !dialog.Visible);
+
+        Assert.Equal(size + 1, new WebCopyAppSettings().HttpBufferSize);
+        Assert.Equal((size + 1) * 1024, this.Application.WebsiteCopier.HttpBufferSize);
+      }
+      finally
+      {
+        settings[LocalizedText.ky(13838)] = size;
+      }
+    }
+
+    [Fact]
+    public void AddinsDialogListsTheLoadedAddinsWithTheirCommands()
+    {
+      string addins = System.IO.Directory.CreateDirectory(Path.Combine(_folder, "addins")).FullName;
+      OptionsDialog dialog;
+
+      File.Copy(typeof(CopyWebsiteCommand).Assembly.Location, Path.Combine(addins, "Cyotek.WebCopy.dll"));
+      PluginManager.AddAssemblyPath(addins);
+      this.Start();
+      this.App.Post(() => ServiceManager.Current.CommandManager[typeof(AddinManagerCommand)].Execute(CommandSource.Menu, null));
+      dialog = this.App.OpenForm<OptionsDialog>();
+
+      Assert.Equal(LocalizedText.ky(15963), this.App.Do(() => dialog.Text));
+      Assert.Contains(ServiceManager.Current.CommandManager[typeof(CopyWebsiteCommand)].Text.Replace("&", string.Empty), this.App.Do(() => dialog.SelectedPage.Controls.OfType<System.Windows.Forms.ListView>().Single().Items.Cast<ListViewItem>().Single(item => item.Text == "Cyotek.WebCopy").SubItems[2].Text));
+    }
+
     private TabControl Tabs => ((ApplicationForm)this.App.Form).GetControls<TabbedViewHost>().Single();
 
     private void Execute(Type command, object parameter) => this.App.Do(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, parameter));
@@ -243,6 +314,23 @@ namespace Cyotek.Tests
 
         return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
       });
+    }
+
+    /// <summary>Opens the project properties at their page through the command, adds a rule to the edited copy and closes with the chosen button.</summary>
+    private void EditProperties(Type command, string page, Func<Form, IButtonControl> button)
+    {
+      OptionsDialog dialog;
+
+      this.App.Post(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, null));
+      dialog = this.App.OpenForm<OptionsDialog>();
+      this.App.Do(() =>
+      {
+        Assert.Equal(LocalizedText.ky(15945), dialog.Text);
+        Assert.Equal(page, dialog.SelectedPage.Name);
+        ((WebCopyProject)dialog.SelectedPage.Controls.OfType<PropertyGrid>().Single().SelectedObject).Rules.Add(new Rule { Expression = "gone" });
+        button(dialog).PerformClick();
+      });
+      this.App.WaitFor(() => !dialog.Visible);
     }
 
     private void Scan()

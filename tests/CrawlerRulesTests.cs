@@ -152,6 +152,57 @@ namespace Cyotek.Tests
       }
     }
 
+    [Fact]
+    public void TheFirstEnabledMatchingRuleExcludesOrIncludes()
+    {
+      using (TestServer server = new TestServer())
+      {
+        WebCopyProject project = new WebCopyProject { Uri = server.BaseUri.ToString() };
+        string external = "http://localhost:" + server.BaseUri.Port + "/ext";
+
+        server.Pages["/"] = TestServer.Html("<a href=\"private/a.html\">a</a><a href=\"PRIVATE/keep.html\">k</a><a href=\"" + external + "\">e</a>");
+        project.Rules.Add(new Rule { Expression = "keep", Options = RuleOptions.Include });
+        project.Rules.Add(new Rule { Expression = "private/" });
+        project.Rules.Add(new Rule { Expression = "/ext", Options = RuleOptions.Include, Enabled = false });
+        new WebsiteCopier(project).Analyze();
+
+        Assert.Equal(SkipReason.Excluded, project.LinkMap[new Uri(server.BaseUri, "private/a.html")].SkipReason);
+        Assert.Equal(SkipReason.None, project.LinkMap[new Uri(server.BaseUri, "PRIVATE/keep.html")].SkipReason);
+        Assert.Equal(SkipReason.ExternalLink, project.LinkMap[new Uri(external)].SkipReason);
+        Assert.Equal(new[] { "/", "/PRIVATE/keep.html" }, server.Requests.Select(r => r.Path));
+      }
+    }
+
+    [Fact]
+    public void QualityValueListsParseAndFormat()
+    {
+      Assert.True(QualityValueCollection.TryParse(" en-GB , en;q=0.8,fr;Q=0", out QualityValueCollection list));
+      Assert.Equal("en-GB, en;q=0.8, fr;q=0", list.ToString());
+
+      foreach (string value in new[] { string.Empty, "en;q=2", "en;x=1", "en;q=1;b", ";q=0.5" })
+      {
+        Assert.False(QualityValueCollection.TryParse(value, out _), value);
+      }
+    }
+
+    [Fact]
+    public void EnabledFormsArePostedFirstAndAdditionalHostsAreCrawledAsTheSite()
+    {
+      using (TestServer server = new TestServer())
+      {
+        WebCopyProject project = new WebCopyProject { Uri = server.BaseUri.ToString(), AdditionalHosts = { "localhost" } };
+
+        server.Pages["/"] = TestServer.Html("<a href=\"http://localhost:" + server.BaseUri.Port + "/extra.html\">x</a>");
+        project.Forms.Add(new FormInfo { Uri = server.BaseUri + "login", Parameters = { "user=a b", "p=1" } });
+        project.Forms.Add(new FormInfo { Uri = server.BaseUri + "off", Enabled = false });
+        new WebsiteCopier(project).Analyze();
+
+        Assert.Equal(new[] { "POST /login", "GET /", "GET /extra.html" }, server.Requests.Select(r => r.Method + " " + r.Path));
+        Assert.Equal("user=a%20b&p=1", server.Requests[0].Body);
+        Assert.StartsWith("localhost:", server.Requests[2].Headers["Host"]);
+      }
+    }
+
     private static LinkInfo Link(string uri, string contentType) => new LinkInfo(new Uri(uri)) { ContentType = contentType };
   }
 }

@@ -82,7 +82,13 @@ namespace Cyotek.Web.Crawler.Ui
       _copy = copy;
       this.Name = category;
       this.Text = category;
-      this.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, PropertySort = PropertySort.Alphabetical, BrowsableAttributes = new AttributeCollection(new CategoryAttribute(category)), SelectedObject = copy });
+      PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, PropertySort = PropertySort.Alphabetical };
+
+      // Mono keeps a filter set only after the default one has been read.
+      _ = grid.BrowsableAttributes;
+      grid.BrowsableAttributes = new AttributeCollection(new CategoryAttribute(category));
+      grid.SelectedObject = copy;
+      this.Controls.Add(grid);
     }
 
     public override void Save()

@@ -39,6 +39,9 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       this.ExternalTools = new ExternalToolsCollection();
       this.AllowDrop = true;
       _statusStrip.Items.Add(_statusLabel);
+
+      // Mono's tool strip panel does not grow again by itself when a hidden strip is shown.
+      _statusStrip.VisibleChanged += (sender, e) => _statusStrip.Parent?.PerformLayout();
     }
 
     public IApplication Application => this;
@@ -341,17 +344,16 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     public OptionsDialog(IList<OptionPage> pages, string pageName)
     {
-      Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right | AnchorStyles.Bottom, Location = new Point(436, 8) };
-      Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right | AnchorStyles.Bottom, Location = new Point(516, 8) };
-      Panel buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+      Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+      Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+      Panel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
 
       this.Size = new Size(620, 480);
       this.StartPosition = FormStartPosition.CenterParent;
       this.AcceptButton = ok;
       this.CancelButton = cancel;
-      buttons.Controls.AddRange(new Control[] { ok, cancel });
+      buttons.Controls.AddRange(new Control[] { cancel, ok });
       this.Controls.AddRange(new Control[] { _panel, _list, buttons });
-      _list.DisplayMember = nameof(this.Text);
       _list.DataSource = pages;
       _list.SelectedIndexChanged += (sender, e) => this.ShowPage(_list.SelectedItem as OptionPage);
       _list.SelectedItem = pages.FirstOrDefault(p => p.Text == pageName || p.Name == pageName) ?? pages.FirstOrDefault();

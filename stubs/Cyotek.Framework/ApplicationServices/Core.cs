@@ -59,6 +59,8 @@ namespace Cyotek.ApplicationServices
   /// <summary>One page of an options dialog; <see cref="Save"/> runs when the dialog is accepted.</summary>
   public class OptionPage : UserControl
   {
+    public override string ToString() => this.Text;
+
     public virtual void Save()
     {
     }

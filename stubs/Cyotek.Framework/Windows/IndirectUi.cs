@@ -125,8 +125,8 @@ namespace Cyotek.Windows.Forms.IndirectUi
 
       foreach (UiSettingGroup group in page.Groups)
       {
-        System.Windows.Forms.GroupBox box = new System.Windows.Forms.GroupBox { Text = group.Text, AutoSize = true, Width = 420 };
-        FlowLayoutPanel editors = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, AutoSize = true };
+        System.Windows.Forms.GroupBox box = new System.Windows.Forms.GroupBox { Text = group.Text, Width = 420 };
+        FlowLayoutPanel editors = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false };
 
         foreach (UiSetting setting in group.Settings)
         {
@@ -137,6 +137,7 @@ namespace Cyotek.Windows.Forms.IndirectUi
           editors.Controls.Add(editor);
         }
 
+        box.Height = editors.Controls.Cast<Control>().Sum(editor => editor.Height + editor.Margin.Vertical) + 24;
         box.Controls.Add(editors);
         panel.Controls.Add(box);
       }
