@@ -297,6 +297,133 @@ namespace Cyotek.Tests
 
       Assert.Equal(LocalizedText.ky(15963), this.App.Do(() => dialog.Text));
       Assert.Contains(ServiceManager.Current.CommandManager[typeof(CopyWebsiteCommand)].Text.Replace("&", string.Empty), this.App.Do(() => dialog.SelectedPage.Controls.OfType<System.Windows.Forms.ListView>().Single().Items.Cast<ListViewItem>().Single(item => item.Text == "Cyotek.WebCopy").SubItems[2].Text));
+
+      // a new path drops the loaded add-ins, so the programs of later tests start without them
+      PluginManager.AddAssemblyPath(Path.Combine(_folder, "none"));
+    }
+
+    [Fact]
+    public void FileAndEditCommandsExportTheLinkMapAndFollowTheFocus()
+    {
+      string fileName = Path.Combine(_folder, "map.csv");
+      CommandTextBox folder;
+
+      this.StartScanned();
+      this.Execute(typeof(ExportLinkMapToCsvCommand), fileName);
+
+      Assert.Contains(_server.BaseUri + "gone.html,404,", File.ReadAllText(fileName));
+
+      // Cut, copy and paste act on the focused text box; the X clipboard itself is not used here, as Mono's
+      // clipboard does not survive the windows of one test program closing before the next starts.
+      folder = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CommandTextBox>().Single());
+      this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single().Focus());
+
+      Assert.False(this.App.Do(() => ServiceManager.Current.CommandManager[typeof(EditCutCommand)].Enabled));
+
+      this.App.Do(() => folder.Focus());
+
+      Assert.True(this.App.Do(() => ServiceManager.Current.CommandManager[typeof(EditPasteCommand)].Enabled));
+    }
+
+    [Fact]
+    public void ToolsCommandsTestCaptureAndPruneTheProject()
+    {
+      _server.Pages["/a.html"] = TestServer.Html("<form name=\"login\" action=\"/in\" method=\"post\"><input name=\"user\" value=\"me\"></form>");
+      this.StartScanned();
+
+      Assert.Contains("Status: 404 Not Found", this.ShowText(typeof(TestUrlCommand), new Uri(_server.BaseUri, "gone.html")));
+      this.App.Do(() => this.Application.Project.Rules.Add(new Rule { Expression = "gone" }));
+      Assert.Contains("gone (Exclude)", this.ShowText(typeof(TestRulesCommand), new Uri(_server.BaseUri, "gone.html")));
+
+      this.App.Post(() => ServiceManager.Current.CommandManager[typeof(CaptureFormCommand)].Execute(CommandSource.Menu, null));
+      this.App.Do(() =>
+      {
+        InputDialog ask = this.App.OpenForm<InputDialog>();
+
+        ask.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<TextBox>().Single().Text = _server.BaseUri + "a.html";
+        ask.AcceptButton.PerformClick();
+      });
+      this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<InputDialog>().Any(d => d.Text == "Capture Form" && d.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ComboBox>().Any()));
+      this.App.Do(() => System.Windows.Forms.Application.OpenForms.OfType<InputDialog>().Last().AcceptButton.PerformClick());
+      this.App.WaitFor(() => this.Application.Project.Forms.Count == 1);
+
+      Assert.Equal(new[] { "POST " + _server.BaseUri + "in", "user=me" }, new[] { this.Application.Project.Forms[0].Method + " " + this.Application.Project.Forms[0].Uri }.Concat(this.Application.Project.Forms[0].Parameters));
+
+      _server.Pages["/"] = TestServer.Html("<a href=\"a.html\">A</a>");
+      this.Scan();
+      this.Execute(typeof(RemoveMissingLinksCommand), null);
+
+      Assert.Equal(new[] { _server.BaseUri.ToString(), _server.BaseUri + "a.html" }, this.Application.Project.LinkMap.Select(link => link.Address).OrderBy(a => a));
+
+      this.Execute(typeof(ClearLinkMapCommand), null);
+
+      Assert.Empty(this.Application.Project.LinkMap);
+    }
+
+    [Fact]
+    public void ReportsAndViewsOpenAsTabsAndToggleTheWindow()
+    {
+      WebsiteSizeView size;
+      bool statusBar;
+
+      this.StartScanned();
+      this.Execute(typeof(ViewWebsiteSizeCommand), null);
+      size = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<WebsiteSizeView>().Single());
+
+      Assert.Equal(new[] { "text/html", "2", "image/png", "1", "Total", "3" }, this.App.Do(() => size.Items.Cast<ListViewItem>().SelectMany(item => new[] { item.Text, item.SubItems[1].Text }).ToArray()));
+      Assert.Same(size.Parent, this.App.Do(() => this.Tabs.SelectedTab));
+
+      this.Execute(typeof(ReportListCommand), ServiceManager.Current.CommandManager[typeof(ViewLinkMapCommand)]);
+      this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<LinkMapView>().Single().SelectAddress(new Uri(_server.BaseUri, "a.html")));
+
+      Assert.Equal(new[] { _server.BaseUri.ToString() }, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<LinkMapView>().Single().Referrers.ToArray()));
+
+      this.App.Do(() => ((IDropDownCommand)ServiceManager.Current.CommandManager[typeof(ViewListCommand)]).CreateDropDownItems().First().PerformClick());
+
+      Assert.Equal(0, this.App.Do(() => this.Tabs.SelectedIndex));
+
+      statusBar = this.App.Do(() => ((ApplicationForm)this.App.Form).StatusStrip.Visible);
+      this.Execute(typeof(StatusBarToggleCommand), null);
+      Assert.NotEqual(statusBar, this.App.Do(() => ((ApplicationForm)this.App.Form).StatusStrip.Visible));
+      this.Execute(typeof(StatusBarToggleCommand), null);
+    }
+
+    [Fact]
+    public void SiteMapContextMenuActsOnTheSelectedNode()
+    {
+      SiteBrowserTreeView tree;
+      Func<string, ICommand> command = name => ServiceManager.Current.CommandManager[nameof(ContextMenuStrip) + "." + name];
+
+      this.StartScanned();
+      tree = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single());
+      this.App.Do(() => tree.SelectedNode = null);
+
+      Assert.Equal(command(nameof(UriNodeOpenUrlCommand)).Text, this.App.Do(() => tree.ContextMenuStrip.Items[0].Text));
+      Assert.False(this.App.Do(() => command(nameof(UriNodeAddRuleCommand)).Enabled));
+
+      this.App.Do(() => tree.SelectedNode = tree.Nodes[0]);
+
+      Assert.True(this.App.Do(() => command(nameof(UriNodeAddRuleCommand)).Enabled));
+      Assert.False(this.App.Do(() => command(nameof(UriNodeOpenLocalFileCommand)).Enabled));
+
+      this.App.Do(() => command(nameof(UriNodeAddRuleCommand)).Execute(CommandSource.Menu, null));
+
+      Assert.Equal("^" + System.Text.RegularExpressions.Regex.Escape(_server.BaseUri.ToString()) + "$", this.Application.Project.Rules.Single().Expression);
+      Assert.True(this.Application.Project.Rules.Single().IsMatch(_server.BaseUri));
+    }
+
+    [Fact]
+    public void ExternalToolsRunWithTheirVariablesReplaced()
+    {
+      string output = Path.Combine(_folder, "tool.txt");
+      ExternalTool tool = new ExternalTool { Title = "Echo", Command = "/bin/sh", Arguments = "-c \"echo " + LocalizedText.ky(15133) + " $(FileName) > tool.txt\"", InitialDirectory = _folder };
+
+      this.Start();
+      this.App.Do(() => this.Application.Project.Uri = _server.BaseUri.ToString());
+      this.Execute(typeof(SaveFileAsCommand), Path.Combine(_folder, "p.cwp"));
+      this.App.Do(() => ((ApplicationForm)this.App.Form).ExternalTools.Run(tool)).WaitForExit();
+
+      Assert.Equal(_server.BaseUri + " p.cwp", File.ReadAllText(output).Trim());
     }
 
     private TabControl Tabs => ((ApplicationForm)this.App.Form).GetControls<TabbedViewHost>().Single();
@@ -333,6 +460,24 @@ namespace Cyotek.Tests
       this.App.WaitFor(() => !dialog.Visible);
     }
 
+    /// <summary>Runs a command that shows its report in a text window, and returns the text.</summary>
+    private string ShowText(Type command, Uri uri)
+    {
+      InputDialog dialog;
+
+      this.App.Post(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, uri));
+      dialog = this.App.OpenForm<InputDialog>();
+
+      return this.App.Do(() =>
+      {
+        string text = dialog.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<TextBox>().Single().Text;
+
+        dialog.Close();
+
+        return text;
+      });
+    }
+
     private void Scan()
     {
       AboutDialog dialog;
@@ -340,6 +485,13 @@ namespace Cyotek.Tests
       this.Execute(typeof(AnalyzeWebsiteCommand), null);
       dialog = this.App.OpenForm<AboutDialog>();
       this.App.Do(() => dialog.Close());
+    }
+
+    private void StartScanned()
+    {
+      this.Start();
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
+      this.Scan();
     }
 
     private void Start() => this.App = new GuiApp(typeof(MainForm).Assembly, () => ServiceManager.Current.GetService<ApplicationForm>());

@@ -108,7 +108,8 @@ namespace Cyotek.Tests
       while (!(onWindowThread ? this.Do(condition) : condition()))
       {
         Assert.True(stopwatch.Elapsed < TimeSpan.FromSeconds(30), "timed out " + this.Error);
-        Thread.Sleep(50);
+        // Mono's window thread runs its timers only when left idle for a while: polling it more often starves them.
+        Thread.Sleep(250);
       }
     }
   }

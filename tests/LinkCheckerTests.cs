@@ -62,12 +62,8 @@ namespace Cyotek.Tests
     [Fact]
     public void HostsAreRequestedAgainAsTheOptionsSay()
     {
-      // With the test server as the proxy, any name reaches it: www.site.test is the site, a.www.site.test
-      // a child host, site.test the parent, other.site.test a sibling and localhost an unrelated host.
-      string port = ":" + _server.BaseUri.Port;
-
-      _server.Pages["/"] = TestServer.Html(string.Join(string.Empty, new[] { "a.www.site.test/child", "site.test/parent", "other.site.test/sibling", "localhost" + port + "/other", "www.site.test" + port + "/self" }.Select(link => "<a href=\"http://" + link + "\">x</a>")));
-
+      // With a test server as the proxy, any name reaches it: www.site.test is the site, a.www.site.test a
+      // child host, site.test the parent, other.site.test a sibling and localhost an unrelated host.
       Assert.Equal(new[] { "/", "/child", "/parent", "/sibling", "/other", "/self" }, this.HeadRequests(null));
 
       foreach ((string option, string path) in new[] { ("CheckRelatedHosts", "/child"), ("CheckParentHosts", "/parent"), ("CheckSiblingHosts", "/sibling") })
@@ -112,21 +108,26 @@ namespace Cyotek.Tests
     /// <summary>Checks the site with SkipInternalLinks and only the named option, or with the defaults, and returns the paths requested with HEAD.</summary>
     private string[] HeadRequests(string option)
     {
-      LinkCheckerCrawler crawler = new LinkCheckerCrawler(new Uri("http://www.site.test" + ":" + _server.BaseUri.Port + "/"));
-
-      crawler.Settings.Proxy = new ProxySettings { Address = _server.BaseUri.ToString() };
-
-      if (option != null)
+      // a new proxy for each check, so no connection to a proxy that has closed it is reused
+      using (TestServer proxy = new TestServer())
       {
-        crawler.SkipInternalLinks = true;
-        crawler.CheckParentHosts = crawler.CheckRelatedHosts = crawler.CheckSiblingHosts = false;
-        typeof(LinkCheckerCrawler).GetProperty(option).SetValue(crawler, true);
+        string port = ":" + proxy.BaseUri.Port;
+        LinkCheckerCrawler crawler = new LinkCheckerCrawler(new Uri("http://www.site.test" + port + "/"));
+
+        proxy.Pages["/"] = TestServer.Html(string.Join(string.Empty, new[] { "a.www.site.test/child", "site.test/parent", "other.site.test/sibling", "localhost" + port + "/other", "www.site.test" + port + "/self" }.Select(link => "<a href=\"http://" + link + "\">x</a>")));
+        crawler.Settings.Proxy = new ProxySettings { Address = proxy.BaseUri.ToString() };
+
+        if (option != null)
+        {
+          crawler.SkipInternalLinks = true;
+          crawler.CheckParentHosts = crawler.CheckRelatedHosts = crawler.CheckSiblingHosts = false;
+          typeof(LinkCheckerCrawler).GetProperty(option).SetValue(crawler, true);
+        }
+
+        crawler.Analyze();
+
+        return proxy.Requests.Where(r => r.Method == "HEAD").Select(r => r.Path).ToArray();
       }
-
-      _server.Requests.Clear();
-      crawler.Analyze();
-
-      return _server.Requests.Where(r => r.Method == "HEAD").Select(r => r.Path).ToArray();
     }
   }
 }

@@ -53,7 +53,7 @@ namespace Cyotek.Web.Crawler.Ui
     public T AddControl<T>(string label, T control) where T : Control
     {
       control.Dock = DockStyle.Fill;
-      _table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left });
+      _table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Top | AnchorStyles.Left, Margin = new Padding(3, 6, 3, 3) });
       _table.Controls.Add(control);
       _fields.Add(control);
       this.ClientSize = new Size(this.ClientSize.Width, Math.Max(this.ClientSize.Height, _fields.Sum(f => f.Height + 8) + 60));

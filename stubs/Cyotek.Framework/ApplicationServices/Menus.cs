@@ -321,7 +321,19 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     public ExternalToolCommandToolStripMenuItem()
     {
       this.Text = "External &Tools";
-      CommandBindings.AttachDropDown(this, () => ServiceManager.Current.GetService<ApplicationForm>().ExternalTools.Select(tool => (ToolStripItem)new ToolStripMenuItem(tool.Title, null, (sender, e) => ServiceManager.Current.GetService<ApplicationForm>().ExternalTools.Run(tool))));
+      CommandBindings.AttachDropDown(this, () => ServiceManager.Current.GetService<ApplicationForm>().ExternalTools.Select(tool => (ToolStripItem)new ToolStripMenuItem(tool.Title, null, (sender, e) => Run(tool))));
+    }
+
+    private static void Run(ExternalTool tool)
+    {
+      try
+      {
+        ServiceManager.Current.GetService<ApplicationForm>().ExternalTools.Run(tool);
+      }
+      catch (Win32Exception ex)
+      {
+        ExceptionHandler.ExceptionManager.ProcessUserException(ex, tool.Title, "The tool could not be started.");
+      }
     }
   }
 }
