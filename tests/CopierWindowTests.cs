@@ -82,8 +82,8 @@ namespace Cyotek.Tests
       TextBox folder;
 
       this.Start();
-      address = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<gui::Cyotek.WebCopy.Client.AutoCompleteComboBox>().Single());
-      folder = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CommandTextBox>().Single());
+      address = this.App.Do(() => this.Find<gui::Cyotek.WebCopy.Client.AutoCompleteComboBox>());
+      folder = this.App.Do(() => this.Find<CommandTextBox>());
       this.App.Do(() =>
       {
         address.Select();
@@ -123,7 +123,7 @@ namespace Cyotek.Tests
       dialog = this.App.OpenForm<AboutDialog>();
 
       Assert.True(File.Exists(Path.Combine(_folder, "127.0.0.1", "index.html")));
-      Assert.Equal(5, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<ResultsListView>().Single().Items.Count));
+      Assert.Equal(5, this.App.Do(() => this.Find<ResultsListView>().Items.Count));
       Assert.Single(this.App.Do(() => dialog.Controls.OfType<Cyotek.Windows.Forms.CommandLinkEx>().Where(c => c.Tag is PostCopyAction).ToArray()));
       Assert.Equal(new FileSize(this.Application.WebsiteCopier.TotalDownloadedBytes).ToString(), this.App.Do(() => ((ApplicationForm)this.App.Form).StatusBar.Buttons[LocalizedText.ky(15448)].Text));
       Assert.Equal(3, this.Application.WebsiteCopier.DownloadCount);
@@ -156,25 +156,23 @@ namespace Cyotek.Tests
     [Fact]
     public void ScansFillTheTabsAndShowTheDifferences()
     {
-      this.Start();
-      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
-      this.Scan();
+      this.StartScanned();
 
       Assert.Equal(new[] { _server.BaseUri + "gone.html" }, this.LoadTab<PageErrorsListView>());
       Assert.Equal(new[] { "http://localhost:1/x" }, this.LoadTab<SkippedPagesListView>());
       Assert.Equal(new[] { _server.BaseUri.ToString(), _server.BaseUri + "a.html" }, this.LoadTab<PagesListView>());
-      Assert.Contains(this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single().Nodes[0].Text), _server.BaseUri.Authority);
+      Assert.Contains(this.App.Do(() => this.Find<SiteBrowserTreeView>().Nodes[0].Text), _server.BaseUri.Authority);
 
       _server.Pages["/"] = TestServer.Html("<a href=\"b.html\">B</a>");
       _server.Pages["/b.html"] = TestServer.Html("B");
       this.Scan();
 
       Assert.Equal(new[] { _server.BaseUri + "a.html", _server.BaseUri + "gone.html", "http://localhost:1/x", _server.BaseUri + "i.png", _server.BaseUri + "b.html" }, this.LoadTab<CrawlDifferencesListView>());
-      Assert.Equal(((WebCopyAppSettings)ServiceManager.Current.Settings).NewItemColor, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CrawlDifferencesListView>().Single().Items[4].ForeColor));
+      Assert.Equal(((WebCopyAppSettings)ServiceManager.Current.Settings).NewItemColor, this.App.Do(() => this.Find<CrawlDifferencesListView>().Items[4].ForeColor));
 
       this.App.Do(() =>
       {
-        ResultsListView results = ((ApplicationForm)this.App.Form).GetControls<ResultsListView>().Single();
+        ResultsListView results = this.Find<ResultsListView>();
 
         this.Tabs.SelectedIndex = 0;
         results.Items[0].Selected = true;
@@ -243,7 +241,7 @@ namespace Cyotek.Tests
       this.Scan();
 
       Assert.True(((IDirty)this.App.Form).IsDirty);
-      Assert.Equal("gone", this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<RulesListView>().Single().Items[0].Text));
+      Assert.Equal("gone", this.App.Do(() => this.Find<RulesListView>().Items[0].Text));
       Assert.Equal(SkipReason.Excluded, this.Application.Project.LinkMap[new Uri(_server.BaseUri, "gone.html")].SkipReason);
     }
 
@@ -259,7 +257,7 @@ namespace Cyotek.Tests
 
       try
       {
-        this.App.Post(() => ServiceManager.Current.CommandManager[typeof(ToolsOptionsCommand)].Execute(CommandSource.Menu, null));
+        this.Post(typeof(ToolsOptionsCommand), null);
         OptionsDialog dialog = this.App.OpenForm<OptionsDialog>();
 
         this.App.Do(() =>
@@ -292,7 +290,7 @@ namespace Cyotek.Tests
       File.Copy(typeof(CopyWebsiteCommand).Assembly.Location, Path.Combine(addins, "Cyotek.WebCopy.dll"));
       PluginManager.AddAssemblyPath(addins);
       this.Start();
-      this.App.Post(() => ServiceManager.Current.CommandManager[typeof(AddinManagerCommand)].Execute(CommandSource.Menu, null));
+      this.Post(typeof(AddinManagerCommand), null);
       dialog = this.App.OpenForm<OptionsDialog>();
 
       Assert.Equal(LocalizedText.ky(15963), this.App.Do(() => dialog.Text));
@@ -303,7 +301,7 @@ namespace Cyotek.Tests
     }
 
     [Fact]
-    public void FileAndEditCommandsExportTheLinkMapAndFollowTheFocus()
+    public void FileAndEditCommandsExportTheLinkMapAndMoveText()
     {
       string fileName = Path.Combine(_folder, "map.csv");
       CommandTextBox folder;
@@ -313,29 +311,42 @@ namespace Cyotek.Tests
 
       Assert.Contains(_server.BaseUri + "gone.html,404,", File.ReadAllText(fileName));
 
-      // Cut, copy and paste act on the focused text box; the X clipboard itself is not used here, as Mono's
-      // clipboard does not survive the windows of one test program closing before the next starts.
-      folder = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<CommandTextBox>().Single());
-      this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single().Focus());
+      folder = this.Find<CommandTextBox>();
+      this.App.Do(() => this.Find<SiteBrowserTreeView>().Focus());
 
       Assert.False(this.App.Do(() => ServiceManager.Current.CommandManager[typeof(EditCutCommand)].Enabled));
 
-      this.App.Do(() => folder.Focus());
+      this.App.Do(() =>
+      {
+        folder.Focus();
+        folder.Text = "moved";
+        folder.SelectAll();
+      });
+      this.Execute(typeof(EditCutCommand), null);
 
-      Assert.True(this.App.Do(() => ServiceManager.Current.CommandManager[typeof(EditPasteCommand)].Enabled));
+      Assert.Equal(string.Empty, this.App.Do(() => folder.Text));
+
+      this.Execute(typeof(EditPasteCommand), null);
+
+      Assert.Equal("moved", this.App.Do(() => folder.Text));
     }
 
     [Fact]
     public void ToolsCommandsTestCaptureAndPruneTheProject()
     {
       _server.Pages["/a.html"] = TestServer.Html("<form name=\"login\" action=\"/in\" method=\"post\"><input name=\"user\" value=\"me\"></form>");
-      this.StartScanned();
+      this.Start();
+
+      Assert.Contains("Crawled by the project: No (the project has no address)", this.ShowText(typeof(TestUrlCommand), new Uri(_server.BaseUri, "a.html")));
+
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject { Uri = _server.BaseUri.ToString() }));
+      this.Scan();
 
       Assert.Contains("Status: 404 Not Found", this.ShowText(typeof(TestUrlCommand), new Uri(_server.BaseUri, "gone.html")));
       this.App.Do(() => this.Application.Project.Rules.Add(new Rule { Expression = "gone" }));
       Assert.Contains("gone (Exclude)", this.ShowText(typeof(TestRulesCommand), new Uri(_server.BaseUri, "gone.html")));
 
-      this.App.Post(() => ServiceManager.Current.CommandManager[typeof(CaptureFormCommand)].Execute(CommandSource.Menu, null));
+      this.Post(typeof(CaptureFormCommand), null);
       this.App.Do(() =>
       {
         InputDialog ask = this.App.OpenForm<InputDialog>();
@@ -364,28 +375,31 @@ namespace Cyotek.Tests
     public void ReportsAndViewsOpenAsTabsAndToggleTheWindow()
     {
       WebsiteSizeView size;
-      bool statusBar;
 
       this.StartScanned();
       this.Execute(typeof(ViewWebsiteSizeCommand), null);
-      size = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<WebsiteSizeView>().Single());
+      size = this.App.Do(() => this.Find<WebsiteSizeView>());
 
       Assert.Equal(new[] { "text/html", "2", "image/png", "1", "Total", "3" }, this.App.Do(() => size.Items.Cast<ListViewItem>().SelectMany(item => new[] { item.Text, item.SubItems[1].Text }).ToArray()));
       Assert.Same(size.Parent, this.App.Do(() => this.Tabs.SelectedTab));
 
       this.Execute(typeof(ReportListCommand), ServiceManager.Current.CommandManager[typeof(ViewLinkMapCommand)]);
-      this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<LinkMapView>().Single().SelectAddress(new Uri(_server.BaseUri, "a.html")));
+      this.App.Do(() => this.Find<LinkMapView>().SelectAddress(new Uri(_server.BaseUri, "a.html")));
 
-      Assert.Equal(new[] { _server.BaseUri.ToString() }, this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<LinkMapView>().Single().Referrers.ToArray()));
+      Assert.Equal(new[] { _server.BaseUri.ToString() }, this.App.Do(() => this.Find<LinkMapView>().Referrers.ToArray()));
 
       this.App.Do(() => ((IDropDownCommand)ServiceManager.Current.CommandManager[typeof(ViewListCommand)]).CreateDropDownItems().First().PerformClick());
 
       Assert.Equal(0, this.App.Do(() => this.Tabs.SelectedIndex));
 
-      statusBar = this.App.Do(() => ((ApplicationForm)this.App.Form).StatusStrip.Visible);
-      this.Execute(typeof(StatusBarToggleCommand), null);
-      Assert.NotEqual(statusBar, this.App.Do(() => ((ApplicationForm)this.App.Form).StatusStrip.Visible));
-      this.Execute(typeof(StatusBarToggleCommand), null);
+      foreach ((Type toggle, Func<bool> state) in new (Type, Func<bool>)[] { (typeof(StatusBarToggleCommand), () => ((ApplicationForm)this.App.Form).StatusStrip.Visible), (typeof(AutoScrollToggleCommand), () => this.Find<ResultsListView>().AutoScroll) })
+      {
+        bool before = this.App.Do(state);
+
+        this.Execute(toggle, null);
+        Assert.NotEqual(before, this.App.Do(state));
+        this.Execute(toggle, null);
+      }
     }
 
     [Fact]
@@ -395,7 +409,7 @@ namespace Cyotek.Tests
       Func<string, ICommand> command = name => ServiceManager.Current.CommandManager[nameof(ContextMenuStrip) + "." + name];
 
       this.StartScanned();
-      tree = this.App.Do(() => ((ApplicationForm)this.App.Form).GetControls<SiteBrowserTreeView>().Single());
+      tree = this.App.Do(() => this.Find<SiteBrowserTreeView>());
       this.App.Do(() => tree.SelectedNode = null);
 
       Assert.Equal(command(nameof(UriNodeOpenUrlCommand)).Text, this.App.Do(() => tree.ContextMenuStrip.Items[0].Text));
@@ -426,7 +440,12 @@ namespace Cyotek.Tests
       Assert.Equal(_server.BaseUri + " p.cwp", File.ReadAllText(output).Trim());
     }
 
-    private TabControl Tabs => ((ApplicationForm)this.App.Form).GetControls<TabbedViewHost>().Single();
+    private TabControl Tabs => this.Find<TabbedViewHost>();
+
+    private T Find<T>() where T : Control => ((ApplicationForm)this.App.Form).GetControls<T>().Single();
+
+    /// <summary>Runs the command without waiting, for one that opens a modal dialog.</summary>
+    private void Post(Type command, object parameter) => this.App.Post(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, parameter));
 
     private void Execute(Type command, object parameter) => this.App.Do(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, parameter));
 
@@ -435,7 +454,7 @@ namespace Cyotek.Tests
     {
       return this.App.Do(() =>
       {
-        T list = ((ApplicationForm)this.App.Form).GetControls<T>().Single();
+        T list = this.Find<T>();
 
         this.Tabs.SelectedTab = (TabPage)list.Parent;
 
@@ -448,7 +467,7 @@ namespace Cyotek.Tests
     {
       OptionsDialog dialog;
 
-      this.App.Post(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, null));
+      this.Post(command, null);
       dialog = this.App.OpenForm<OptionsDialog>();
       this.App.Do(() =>
       {
@@ -465,7 +484,7 @@ namespace Cyotek.Tests
     {
       InputDialog dialog;
 
-      this.App.Post(() => ServiceManager.Current.CommandManager[command].Execute(CommandSource.Menu, uri));
+      this.Post(command, uri);
       dialog = this.App.OpenForm<InputDialog>();
 
       return this.App.Do(() =>

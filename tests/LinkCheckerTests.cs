@@ -28,7 +28,7 @@ namespace Cyotek.Tests
     [Fact]
     public void CheckListsEachLinkAndTheCounts()
     {
-      using (GuiApp app = new GuiApp(typeof(LinkCheckerClientForm).Assembly, () => Application.OpenForms.OfType<LinkCheckerClientForm>().FirstOrDefault()))
+      using (GuiApp app = Start())
       {
         string address = _server.BaseUri.ToString();
 
@@ -45,7 +45,7 @@ namespace Cyotek.Tests
     [Fact]
     public void AnOptionChangesTheNextCheckAndAnEmptyAddressStartsNothing()
     {
-      using (GuiApp app = new GuiApp(typeof(LinkCheckerClientForm).Assembly, () => Application.OpenForms.OfType<LinkCheckerClientForm>().FirstOrDefault()))
+      using (GuiApp app = Start())
       {
         app.Do(() => ToolBar(app.Form).Items.OfType<ToolStripDropDownButton>().Single().DropDownItems[nameof(LinkCheckerCrawler.SkipInternalLinks)].PerformClick());
         this.Check(app, _server.BaseUri.ToString());
@@ -86,6 +86,8 @@ namespace Cyotek.Tests
       Assert.Equal(new[] { "HEAD", "GET", "HEAD" }, _server.Requests.Where(r => r.Path == "/nohead").Select(r => r.Method));
       Assert.Equal(2, crawler.BrokenLinkCount);
     }
+
+    private static GuiApp Start() => new GuiApp(typeof(LinkCheckerClientForm).Assembly, () => Application.OpenForms.OfType<LinkCheckerClientForm>().FirstOrDefault());
 
     private static ComboBox AddressBox(Form form) => ToolBar(form).Items.OfType<ToolStripComboBox>().Single().ComboBox;
 

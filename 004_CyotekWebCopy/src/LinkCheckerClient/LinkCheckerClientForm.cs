@@ -70,7 +70,7 @@ namespace Cyotek.WebCopy.LinkCheckerClient
         };
         crawler.LinkProcessed += (sender, e) => this.BeginInvoke((Action<LinkInfo>)this.AddLink, e.LinkInfo);
         _uriComboBox.MostRecentlyUsed.Add(address);
-        _uriComboBox.MostRecentlyUsed = _uriComboBox.MostRecentlyUsed;
+        _uriComboBox.MostRecentlyUsed = _uriComboBox.MostRecentlyUsed; // assigning the list refills the box
         _linksList.Items.Clear();
         _checkButton.Enabled = false;
         _statusLabel.Text = "Checking " + address + "...";

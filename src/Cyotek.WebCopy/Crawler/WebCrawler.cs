@@ -181,7 +181,8 @@ namespace Cyotek.Web.Crawler
     /// <summary>Requests the address as the project's crawl would.</summary>
     public IHttpResponse TestRequest(Uri uri)
     {
-      this.SetBaseUri();
+      // a project without an address still tests: its cookies are then set for the tested address
+      _baseUri = UriHelpers.IsHttpOrHttps(this.Settings.Uri) ? UriHelpers.CreateUri(this.Settings.Uri) : uri;
       this.ConfigureClient(this.Settings);
 
       return this.Client.Get(uri);

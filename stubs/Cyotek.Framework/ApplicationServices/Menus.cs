@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Cyotek.ApplicationServices.Commands;
 using Cyotek.ApplicationServices.Windows.Forms.Commands;
+using Cyotek.ExceptionHandler;
 
 namespace Cyotek.ApplicationServices
 {
@@ -332,7 +333,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
       }
       catch (Win32Exception ex)
       {
-        ExceptionHandler.ExceptionManager.ProcessUserException(ex, tool.Title, "The tool could not be started.");
+        ExceptionManager.ProcessUserException(ex, tool.Title, "The tool could not be started.");
       }
     }
   }

@@ -170,9 +170,9 @@ namespace Cyotek.Web.Crawler.Ui.Commands
     {
       WebCrawler crawler = new WebCrawler { Settings = Project };
       StringBuilder result = new StringBuilder();
-      SkipReason reason = crawler.CheckUri(uri);
+      SkipReason reason = UriHelpers.IsHttpOrHttps(Project.Uri) ? crawler.CheckUri(uri) : SkipReason.None;
 
-      result.Append(uri).Append("\n\nCrawled by the project: ").Append(reason == SkipReason.None ? "Yes" : "No (" + reason.GetEnumDescription() + ")").Append("\n\n");
+      result.Append(uri).Append("\n\nCrawled by the project: ").Append(!UriHelpers.IsHttpOrHttps(Project.Uri) ? "No (the project has no address)" : reason == SkipReason.None ? "Yes" : "No (" + reason.GetEnumDescription() + ")").Append("\n\n");
 
       try
       {
