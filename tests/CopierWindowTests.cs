@@ -104,12 +104,39 @@ namespace Cyotek.Tests
       Assert.Equal(_folder, this.Application.Project.SaveFolder);
       Assert.Equal(fileName, ((ApplicationForm)this.App.Form).RecentFiles.First());
 
+      // a failed open leaves a blank project that is untitled, so it is not saved over the file before it
+      File.WriteAllText(Path.Combine(_folder, "bad.cwp"), "not a project");
+      this.Post(typeof(OpenFileCommand), Path.Combine(_folder, "bad.cwp"));
+      this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name.Contains("MessageBox")));
+      this.App.Do(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().AcceptButton.PerformClick());
+      this.App.WaitFor(() => ((ApplicationForm)this.App.Form).FileName == null);
+      Assert.Null(this.Application.Project.Uri);
+
       this.App.Do(() => this.Application.Project.Uri = "http://127.0.0.1/other");
       this.App.Post(() => this.App.Form.Close());
       this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Count > 1);
       this.App.Do(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().CancelButton?.PerformClick());
       this.App.WaitFor(() => System.Windows.Forms.Application.OpenForms.Count == 1);
       Assert.True(this.App.Do(() => this.App.Form.Visible));
+    }
+
+    [Fact]
+    public void AScannedProjectIsSavedAndReopenedWithEveryStatus()
+    {
+      string fileName = Path.Combine(_folder, "scanned.cwp");
+      Func<string[]> statuses = () => this.Application.Project.LinkMap.Select(link => link.Address + " " + (int)link.HttpStatus).ToArray();
+      string[] scanned;
+
+      _server.Pages["/i.png"] = new TestServer.Response { Status = 418 };
+      this.StartScanned();
+      scanned = statuses();
+      this.Execute(typeof(SaveFileAsCommand), fileName);
+      this.App.Do(() => this.Application.OpenFile(new WebCopyProject()));
+      this.Execute(typeof(OpenFileCommand), fileName);
+
+      Assert.Contains("http://localhost:1/x 0", scanned);
+      Assert.Contains(_server.BaseUri + "i.png 418", scanned);
+      Assert.Equal(scanned, statuses());
     }
 
     [Fact]

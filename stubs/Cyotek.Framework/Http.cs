@@ -64,11 +64,15 @@ namespace Cyotek.Net.Http
   [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
   public class ProxySettings : IProxySettings
   {
+    // the category is the page the project's proxy is shown on, whose filter also applies to these
     /// <summary>The proxy server as address:port.</summary>
+    [System.ComponentModel.Category("Proxy")]
     public string Address { get; set; }
 
+    [System.ComponentModel.Category("Proxy")]
     public string Password { get; set; }
 
+    [System.ComponentModel.Category("Proxy")]
     public string UserName { get; set; }
   }
 

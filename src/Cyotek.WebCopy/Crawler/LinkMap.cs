@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -52,8 +53,13 @@ namespace Cyotek.Web.Crawler
     [XmlElement("headers")]
     public string Headers { get; set; }
 
-    [XmlAttribute("status")]
+    [XmlIgnore]
     public HttpStatusCode HttpStatus { get; set; }
+
+    /// <summary>The status as saved: its name, or its number where the enum has none (0 for a skipped link).</summary>
+    [Browsable(false)]
+    [XmlAttribute("status")]
+    public string HttpStatusText { get => this.HttpStatus.ToString(); set => this.HttpStatus = (HttpStatusCode)Enum.Parse(typeof(HttpStatusCode), value); }
 
     [XmlAttribute("external")]
     public bool IsExternal { get; set; }

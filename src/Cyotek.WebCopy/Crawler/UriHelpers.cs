@@ -51,14 +51,14 @@ namespace Cyotek.Web.Crawler
       return result;
     }
 
-    /// <summary>Returns an http address for the text, adding "http://" when it names no scheme.</summary>
+    /// <summary>Returns an http address for the text, adding "http://" when it names no scheme; <c>null</c> when it names a scheme but is no http address.</summary>
     public static Uri SafeCreateHttpUri(string value)
     {
       Uri result = CreateUri(value);
 
       if (!IsHttpOrHttps(result))
       {
-        result = CreateUri(Uri.UriSchemeHttp + Uri.SchemeDelimiter + value);
+        result = value?.Contains(Uri.SchemeDelimiter) == true ? null : CreateUri(Uri.UriSchemeHttp + Uri.SchemeDelimiter + value);
       }
 
       return result;

@@ -131,6 +131,13 @@ namespace Cyotek.Web.Crawler
 
     protected override bool NeedsContent(LinkInfo info) => this.IsCopying;
 
+    protected override void OnAnalyzing(EventArgs e)
+    {
+      // a scan downloads no files, so it reports none
+      this.DownloadCount = 0;
+      base.OnAnalyzing(e);
+    }
+
     protected override void OnContentDownloaded(LinkInfo info, byte[] content)
     {
       if (this.IsCopying)

@@ -148,6 +148,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
 
     public OpenFileResult OpenFile(string fileName)
     {
+      object document = this.Document;
       OpenFileResult result = this.OpenFileCore(fileName);
 
       if (result == OpenFileResult.OK)
@@ -155,6 +156,13 @@ namespace Cyotek.ApplicationServices.Windows.Forms
         this.FileName = Path.GetFullPath(fileName);
         this.IsDirty = false;
         this.RecentFiles.Add(this.FileName);
+        this.OnFileChanged(EventArgs.Empty);
+      }
+      else if (this.Document != document)
+      {
+        // a failed open that put a blank document in place leaves it untitled, as a new file is
+        this.FileName = null;
+        this.IsDirty = false;
         this.OnFileChanged(EventArgs.Empty);
       }
 
