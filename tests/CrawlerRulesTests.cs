@@ -53,6 +53,26 @@ namespace Cyotek.Tests
     }
 
     [Fact]
+    public void ACrawlSendsTheProjectsCookieFileWithoutItsSessionCookiesWhenAsked()
+    {
+      string fileName = Path.GetTempFileName();
+
+      File.WriteAllText(fileName, "127.0.0.1\tFALSE\t/\tFALSE\t0\tsession\t1\n127.0.0.1\tFALSE\t/\tFALSE\t4000000000\tlasting\t2\n");
+
+      foreach ((bool discard, string expected) in new[] { (false, "session=1; lasting=2"), (true, "lasting=2") })
+      {
+        using (TestServer server = new TestServer())
+        {
+          new WebsiteCopier(new WebCopyProject { Uri = server.BaseUri.ToString(), Cookies = { fileName }, DiscardSessionCookies = discard }).Analyze();
+
+          Assert.Equal(expected, server.Requests.Single().Headers["Cookie"]);
+        }
+      }
+
+      File.Delete(fileName);
+    }
+
+    [Fact]
     public void HtmlLinksAreFoundWithTheirPlaceAndKind()
     {
       const string html = "<html><head><title> A &amp; B </title><style>p { background: url(bg.png) }</style></head><body><a href=\"p.html?a=1&amp;b=2\">x</a><img src='i.png'><div style=\"background:url('d.png')\"></div><a href=\"\">e</a></body></html>";

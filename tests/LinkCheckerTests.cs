@@ -43,7 +43,7 @@ namespace Cyotek.Tests
     }
 
     [Fact]
-    public void AnOptionChangesTheNextCheckAndAnEmptyAddressStartsNothing()
+    public void AnOptionChangesTheNextCheckAndAnEmptyOrUnreadableAddressStartsNothing()
     {
       using (GuiApp app = Start())
       {
@@ -52,10 +52,13 @@ namespace Cyotek.Tests
 
         Assert.Equal(new[] { "/gone" }, _server.Requests.Where(r => r.Method == "HEAD").Select(r => r.Path));
 
-        this.Check(app, " ");
+        foreach (string address in new[] { " ", "not a url" })
+        {
+          this.Check(app, address);
 
-        Assert.Equal("Enter the address of the website to check.", app.Do(() => StatusText(app.Form)));
-        Assert.Equal(6, app.Do(() => Rows(app.Form).Length));
+          Assert.Equal("Enter the address of the website to check.", app.Do(() => StatusText(app.Form)));
+          Assert.Equal(6, app.Do(() => Rows(app.Form).Length));
+        }
       }
     }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Cyotek.ApplicationServices;
 using Cyotek.ApplicationServices.Commands;
@@ -205,7 +206,10 @@ namespace Cyotek.WebCopy.Client
             viewList.Menu = menu;
             menu.AddMenuItem(commands[typeof(ViewLinkMapCommand)]);
             menu.AddSeparator();
-            menu.AddMenu(WebCopyStrings.ViewSubMenu);
+            // The toolbars submenu lists the window's toolbars each time it opens; choosing one hides or shows it.
+            ToolStripMenuItem toolbars = new ToolStripMenuItem(WebCopyStrings.ViewSubMenu);
+            CommandBindings.AttachDropDown(toolbars, () => ServiceManager.Current.GetService<ApplicationForm>().GetControls<CommandToolStrip>().Select(bar => (ToolStripItem)new ToolStripMenuItem(bar.Name, null, (sender, e) => bar.Visible = !bar.Visible) { Checked = bar.Visible }));
+            menu.AddMenuItem(null, Keys.None, toolbars);
             menu.AddToggleMenu(commands[typeof(StatusBarToggleCommand)]);
             menu.AddSeparator();
             menu.AddMenuItem(viewList);

@@ -48,19 +48,19 @@ namespace Cyotek.WebCopy.LinkCheckerClient
       this.Controls.AddRange(new Control[] { _linksList, toolStrip, statusStrip });
     }
 
-    /// <summary>Checks the address in the box off the window's thread; an empty box starts nothing.</summary>
+    /// <summary>Checks the address in the box off the window's thread; an empty box, or one that holds no address, starts nothing.</summary>
     public void Check()
     {
       string address = _uriComboBox.Text.Trim();
       LinkCheckerCrawler crawler;
 
-      if (address.Length == 0)
+      if (!(UriHelpers.SafeCreateHttpUri(address) is Uri uri))
       {
         _statusLabel.Text = "Enter the address of the website to check.";
       }
       else
       {
-        crawler = new LinkCheckerCrawler(UriHelpers.SafeCreateHttpUri(address))
+        crawler = new LinkCheckerCrawler(uri)
         {
           CheckParentHosts = this.IsOptionChecked(nameof(LinkCheckerCrawler.CheckParentHosts)),
           CheckRelatedHosts = this.IsOptionChecked(nameof(LinkCheckerCrawler.CheckRelatedHosts)),

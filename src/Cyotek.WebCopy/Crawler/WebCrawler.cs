@@ -115,7 +115,7 @@ namespace Cyotek.Web.Crawler
     public int TotalRequests { get; private set; }
 
     /// <summary>Adds "name=value" cookies (several may be joined by ';') for the address; an entry without '=' names a cookie file.</summary>
-    public static void LoadCookies(CookieContainer container, Uri uri, FilterCollection cookies)
+    public static void LoadCookies(CookieContainer container, Uri uri, FilterCollection cookies, bool discardSessionCookies = false)
     {
       foreach (string value in cookies)
       {
@@ -123,7 +123,7 @@ namespace Cyotek.Web.Crawler
         {
           if (Cyotek.IO.File.Exists(value))
           {
-            LoadCookies(container, value, false);
+            LoadCookies(container, value, discardSessionCookies);
           }
         }
         else
@@ -346,7 +346,7 @@ namespace Cyotek.Web.Crawler
       this.Client.Proxy = settings.Proxy;
       this.Client.AcceptLanguage = this.AcceptLanguage;
       this.Client.Accept = this.AcceptAllContentTypes ? "*/*" : string.Join(", ", this.DocumentCrawlers.ContentTypes) + ", */*;q=0.8";
-      LoadCookies(this.Client.CookieContainer, _baseUri, settings.Cookies);
+      LoadCookies(this.Client.CookieContainer, _baseUri, settings.Cookies, settings.DiscardSessionCookies);
     }
 
     private void Download(Uri uri, LinkInfo info)

@@ -164,8 +164,8 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     {
       object selected = _list.SelectedItem;
 
-      _list.DataSource = null;
-      _list.DataSource = _tools;
+      // a new list each time, as the binding of the same list keeps its position past a removed last row
+      _list.DataSource = _tools.ToList();
       _list.SelectedItem = selected;
     }
 
@@ -173,6 +173,7 @@ namespace Cyotek.ApplicationServices.Windows.Forms
     {
       _tools.Remove(_list.SelectedItem as ExternalTool);
       this.RefreshList();
+      _grid.SelectedObject = _list.SelectedItem;
     }
 
     /// <summary>Offers the variables; choosing one adds it to the selected tool's arguments.</summary>

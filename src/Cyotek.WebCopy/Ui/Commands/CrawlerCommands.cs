@@ -265,7 +265,17 @@ namespace Cyotek.Web.Crawler.Ui.Commands
     protected override void ExecuteCore(CommandSource source, object parameter)
     {
       Uri uri = AskUri("Capture Form");
-      FormInfo[] forms = uri == null ? new FormInfo[0] : GetForms(uri);
+      FormInfo[] forms = new FormInfo[0];
+
+      try
+      {
+        forms = uri == null ? forms : GetForms(uri);
+      }
+      catch (Exception ex)
+      {
+        MessageWindow.Show(uri + "\n\nError: " + ex.GetBaseException().Message, MessageBoxIcon.Error);
+        uri = null;
+      }
 
       if (uri != null && forms.Length == 0)
       {
