@@ -199,6 +199,7 @@ namespace Cyotek.WebCopy.Client
         {
             ViewListCommand viewList;
             IMenu menu;
+            ToolStripMenuItem toolbars;
             menu = root.AddMenu(WebCopyStrings.ViewsMenu);
             // The cast throws if the command registered for this type is not a ViewListCommand.
             viewList = (ViewListCommand)commands[typeof(ViewListCommand)];
@@ -207,7 +208,7 @@ namespace Cyotek.WebCopy.Client
             menu.AddMenuItem(commands[typeof(ViewLinkMapCommand)]);
             menu.AddSeparator();
             // The toolbars submenu lists the window's toolbars each time it opens; choosing one hides or shows it.
-            ToolStripMenuItem toolbars = new ToolStripMenuItem(WebCopyStrings.ViewSubMenu);
+            toolbars = new ToolStripMenuItem(WebCopyStrings.ViewSubMenu);
             CommandBindings.AttachDropDown(toolbars, () => ServiceManager.Current.GetService<ApplicationForm>().GetControls<CommandToolStrip>().Select(bar => (ToolStripItem)new ToolStripMenuItem(bar.Name, null, (sender, e) => bar.Visible = !bar.Visible) { Checked = bar.Visible }));
             menu.AddMenuItem(null, Keys.None, toolbars);
             menu.AddToggleMenu(commands[typeof(StatusBarToggleCommand)]);
