@@ -138,8 +138,8 @@ namespace Cyotek.ApplicationServices
 
     /// <summary>
     /// Creates the main window and registers it under each of its interfaces, runs the callback that
-    /// registers the commands, initializes the window, opens the file the command line names (or a new
-    /// one), processes the command line and runs the window until it closes.
+    /// registers the commands, initializes the window, opens the file the command line's positional
+    /// argument names (or a new one), processes the command line and runs the window until it closes.
     /// </summary>
     public static void Initialize(Type mainForm, StartupMode mode, AppSettings settings, Action registerCommands)
     {
@@ -154,6 +154,7 @@ namespace Cyotek.ApplicationServices
     {
       ApplicationForm form;
       string fileName;
+      Type optionsType;
 
       Initialize(mode, settings);
       ServiceManager.Current.CommandManager.RegisterAssembly(mainForm.Assembly);
@@ -166,9 +167,10 @@ namespace Cyotek.ApplicationServices
 
       registerCommands?.Invoke();
       form.InitializeForm();
-      fileName = CommandLineTokenizer.Default.Tokens.FirstOrDefault(t => !t.StartsWith("-", StringComparison.Ordinal) && System.IO.File.Exists(t));
+      optionsType = mainForm.Assembly.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(CommandLineOptions)));
+      fileName = optionsType?.GetProperties().FirstOrDefault(p => (Attribute.GetCustomAttribute(p, typeof(CommandLineArgumentAttribute)) as CommandLineArgumentAttribute)?.Index == 1)?.GetValue(Activator.CreateInstance(optionsType, CommandLineTokenizer.Default)) as string;
 
-      if (fileName == null || form.OpenFile(fileName) != OpenFileResult.OK)
+      if (!System.IO.File.Exists(fileName) || form.OpenFile(fileName) != OpenFileResult.OK)
       {
         form.NewFile();
       }
