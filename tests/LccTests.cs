@@ -81,7 +81,7 @@ namespace Cyotek.Tests
 
       Assert.Equal(3, crawler.ErrorCount);
       Assert.Equal(2, crawler.NotFoundCount);
-      Assert.Equal(1, crawler.SuccessCount);
+      Assert.Equal(3, crawler.SuccessCount);
       Assert.Equal(2, crawler.ExternalLinkCount);
       Assert.Equal(1, crawler.NonHttpLinkCount);
       Assert.Single(_server.Requests, r => r.Path == "/broken.html");

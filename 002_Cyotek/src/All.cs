@@ -327,7 +327,7 @@ namespace Cyotek.WebCopy.LinkChecker
           ++_errorCount;
         if (linkInfo.HttpStatus == HttpStatusCode.NotFound)
           ++_notFoundCount;
-        if (HttpClient.IsRedirectResponse(linkInfo.HttpStatus))
+        if (HttpClient.IsSucessResponse(linkInfo.HttpStatus))
           ++_successCount;
         if (linkInfo.IsExternal)
           ++_externalLinkCount;
