@@ -76,7 +76,7 @@ namespace Cyotek.Tests
     }
 
     [Fact]
-    public void ARefusedHeadIsRetriedWithGetUnlessRetryWithGetIsSet()
+    public void ARefusedHeadIsRetriedWithGetOnlyWhenRetryWithGetIsSet()
     {
       LinkCheckerCrawler crawler = new LinkCheckerCrawler(_server.BaseUri) { SkipInternalLinks = true };
 
@@ -86,8 +86,8 @@ namespace Cyotek.Tests
       crawler.RetryWithGet = true;
       crawler.Analyze();
 
-      Assert.Equal(new[] { "HEAD", "GET", "HEAD" }, _server.Requests.Where(r => r.Path == "/nohead").Select(r => r.Method));
-      Assert.Equal(2, crawler.BrokenLinkCount);
+      Assert.Equal(new[] { "HEAD", "HEAD", "GET" }, _server.Requests.Where(r => r.Path == "/nohead").Select(r => r.Method));
+      Assert.Equal(0, crawler.BrokenLinkCount);
     }
 
     private static GuiApp Start() => new GuiApp(typeof(LinkCheckerClientForm).Assembly, () => Application.OpenForms.OfType<LinkCheckerClientForm>().FirstOrDefault());

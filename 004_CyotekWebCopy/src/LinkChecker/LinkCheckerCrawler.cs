@@ -174,7 +174,7 @@ namespace Cyotek.WebCopy.LinkChecker
           _redirectCount++;
         }
 
-        if(linkInfo.IsExternal)
+        if(linkInfo.IsExternal && (HttpClient.IsClientErrorResponse(linkInfo.HttpStatus) || HttpClient.IsServerErrorResponse(linkInfo.HttpStatus) || linkInfo.Exception != null))
         {
           _externalBrokenCount++;
         }
@@ -226,9 +226,13 @@ namespace Cyotek.WebCopy.LinkChecker
         result = response.StatusCode;
         linkInfo.CopyFrom(response);
       }
-      catch
+      catch(Exception ex)
       {
-        // suppress any errors
+        // The failure is kept on the link and counted as broken, unless the crawler's own request
+        // for the link already failed and was counted.
+        _brokenLinkCount += linkInfo.Exception == null ? 1 : 0;
+        linkInfo.Exception = ex;
+        linkInfo.ErrorText = ex.GetBaseException().Message;
         result = default;
       }
 
@@ -283,7 +287,7 @@ namespace Cyotek.WebCopy.LinkChecker
 
         if(result == HttpStatusCode.MethodNotAllowed)
         {
-          if(!_retryWithGet)
+          if(_retryWithGet)
           {
             result = this.DoRequest(e.Uri, "GET");
           }
