@@ -46,6 +46,10 @@ namespace Cyotek.Tests
       Assert.Equal(toOutput.Output, File.ReadAllText(Path.Combine(_folder, "sub", "saved.html")));
       Assert.Equal(0, toFolder.ExitCode);
       Assert.True(File.Exists(Path.Combine(_folder, "other.html")));
+
+      // run in this process, the file is whole as soon as the run returns
+      Assert.Equal(0, new WebCopyCommandRunner(new[] { uri.ToString(), "-o", Path.Combine(_folder, "now.html") }).Run());
+      Assert.Equal(toOutput.Output, File.ReadAllText(Path.Combine(_folder, "now.html")));
     }
 
     [Fact]

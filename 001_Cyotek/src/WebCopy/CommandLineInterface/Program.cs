@@ -443,9 +443,10 @@ namespace Cyotek.WebCopy.CommandLineInterface
         }
         finally
         {
-          // The Requesting handler was attached in CreateHttpClient; it is removed here even when
-          // the download throws.
+          // The Requesting handler was attached in CreateHttpClient; it is removed, and the output
+          // closed, here even when the download throws.
           client.Requesting -= this.client_Requesting;
+          outputStream.Dispose();
         }
       }
 
