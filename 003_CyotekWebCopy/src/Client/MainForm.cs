@@ -564,7 +564,7 @@ namespace Cyotek.WebCopy.Client
 
     private void ProgressDialog_Canceling(object sender, CancelEventArgs e)
     {
-      if (this._isBusy && ((IWebCopyApplication)this).ConfirmCancelAction())
+      if (this._isBusy && !((IWebCopyApplication)this).ConfirmCancelAction())
       {
         e.Cancel = true;
       }

@@ -7,8 +7,8 @@ using Cyotek.Windows.Forms;
 namespace Cyotek.WebCopy.ApplicationServices
 {
   /// <summary>
-  /// Shows the progress of a long task. Cancel raises <see cref="Canceling"/>; when a handler sets
-  /// <see cref="CancelEventArgs.Cancel"/> to confirm, <see cref="Canceled"/> follows.
+  /// Shows the progress of a long task. Cancel raises <see cref="Canceling"/>; unless a handler sets
+  /// <see cref="CancelEventArgs.Cancel"/> to keep the task going, <see cref="Canceled"/> follows.
   /// </summary>
   public class ProgressDialog : Dialog
   {
@@ -82,7 +82,7 @@ namespace Cyotek.WebCopy.ApplicationServices
 
       this.Canceling?.Invoke(this, args);
 
-      if (args.Cancel)
+      if (!args.Cancel)
       {
         this.Canceled?.Invoke(this, EventArgs.Empty);
       }
