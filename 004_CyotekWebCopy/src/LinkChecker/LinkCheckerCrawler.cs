@@ -230,7 +230,11 @@ namespace Cyotek.WebCopy.LinkChecker
       {
         // The failure is kept on the link and counted as broken, unless the crawler's own request
         // for the link already failed and was counted.
-        _brokenLinkCount += linkInfo.Exception == null ? 1 : 0;
+        if(linkInfo.Exception == null)
+        {
+          _brokenLinkCount++;
+        }
+
         linkInfo.Exception = ex;
         linkInfo.ErrorText = ex.GetBaseException().Message;
         result = default;
