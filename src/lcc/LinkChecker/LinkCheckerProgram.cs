@@ -32,7 +32,6 @@ namespace Cyotek.WebCopy.LinkChecker
     protected override int Main()
     {
       int result;
-      string value;
       Uri link;
       WebCopyCrawler crawler;
 
@@ -44,8 +43,7 @@ namespace Cyotek.WebCopy.LinkChecker
       }
       else
       {
-        value = StringTable.GetString(30008);
-        this.WriteError(value);
+        this.WriteError(StringTable.GetString(30008));
         return 2;
       }
 
@@ -84,7 +82,7 @@ namespace Cyotek.WebCopy.LinkChecker
 
             path = this.GetFileName(this.CommandLine[StringTable.GetString(29716)]);
 
-            new Web.Crawler.Ui.LinkMapExporter(crawler.Settings.LinkMap).ExportToCsv(path);
+            new LinkMapExporter(crawler.Settings.LinkMap).ExportToCsv(path);
 
             return ActionResultInfo.Success;
           }, StringTable.GetString(29724));
@@ -107,11 +105,8 @@ namespace Cyotek.WebCopy.LinkChecker
     private void crawler_LinkProcessed(object sender, LinkEventArgs e)
     {
       LinkInfo linkInfo;
-      string value;
 
-      value = e.Link.Uri.ToRawString() + StringTable.GetString(29781);
-
-      this.Write(value);
+      this.Write(e.Link.Uri.ToRawString() + StringTable.GetString(29781));
 
       linkInfo = e.Link;
 
