@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Cyotek.Analytics.Client;
@@ -149,11 +150,9 @@ namespace Cyotek
       // The product version is preferred; the file version is only used when no product version is
       // found.
       Version version = AssemblyHelpers.GetProductVersion(target) ?? AssemblyHelpers.GetFileVersion(target);
-      string v = version.ToString();
-
       DesktopJournal journal = new EnvironmentJournal();
 
-      journal.Initialize(company, settingsKeyName, v);
+      journal.Initialize(company, settingsKeyName, version.ToString());
 
       SettingsKey key = SettingsKey.DefaultSettings;
 
@@ -177,9 +176,9 @@ namespace Cyotek
       /// Adds fixed entries ahead of the base environment entries, so they appear first in the
       /// reported list.
       /// </summary>
-      protected override System.Collections.Generic.IEnumerable<EnvironmentEntry> GetEnvironmentEntries()
+      protected override IEnumerable<EnvironmentEntry> GetEnvironmentEntries()
       {
-        System.Collections.Generic.List<EnvironmentEntry> entries = new System.Collections.Generic.List<EnvironmentEntry>();
+        List<EnvironmentEntry> entries = new List<EnvironmentEntry>();
         Assembly entryAssembly = Assembly.GetEntryAssembly();
 
         entries.Add(new EnvironmentEntry("Description", "Command Line SDK"));

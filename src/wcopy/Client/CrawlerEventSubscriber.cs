@@ -25,9 +25,7 @@ namespace Cyotek.WebCopy.Client
 
     public void Dispose()
     {
-      WebCrawler crawler = _crawler;
-
-      if (crawler != null)
+      if (_crawler != null)
       {
         _crawler.Crawling -= new EventHandler(OnCrawling);
         _crawler.Crawled -= new EventHandler(OnCrawled);
