@@ -236,7 +236,7 @@ namespace Cyotek.Tests
     [InlineData(CopyPhase.Analyze, true, true, false, "The task completed", Cyotek.Windows.Forms.SystemIcon.Warning)]
     [InlineData(CopyPhase.Copy, false, false, false, "The task did not complete", Cyotek.Windows.Forms.SystemIcon.Error)]
     [InlineData(CopyPhase.Copy, true, false, true, "The task did not complete", Cyotek.Windows.Forms.SystemIcon.Information)]
-    public void CompletionWindowCaptionAndIconFollowTheResult(CopyPhase phase, bool succeeded, bool crawlFinished, bool crawlFailed, string caption, Cyotek.Windows.Forms.SystemIcon icon)
+    public void CompletionWindowCaptionAndIconFollowTheResult(CopyPhase phase, bool succeeded, bool hasErrors, bool crawlFailed, string caption, Cyotek.Windows.Forms.SystemIcon icon)
     {
       WebsiteCopier copier = new WebsiteCopier(new WebCopyProject());
 
@@ -244,13 +244,13 @@ namespace Cyotek.Tests
       this.Start();
       this.App.Do(() =>
       {
-        using (AboutDialog dialog = new AboutDialog { Phase = phase, Succeeded = succeeded, CrawlFinished = crawlFinished, WebsiteCopier = copier, Project = (WebCopyProject)copier.Settings })
+        using (AboutDialog dialog = new AboutDialog { Phase = phase, Succeeded = succeeded, HasErrors = hasErrors, WebsiteCopier = copier, Project = (WebCopyProject)copier.Settings })
         {
           dialog.Show();
 
           Assert.Equal(caption, dialog.Controls.OfType<Cyotek.Windows.Forms.HeaderLabel>().Single().Text);
           Assert.Equal(icon, dialog.Controls.OfType<Cyotek.Windows.Forms.SystemIconBox>().Single().Icon);
-          Assert.Equal(crawlFinished, dialog.Controls.OfType<Cyotek.Windows.Forms.SimpleLabel>().Single().Visible);
+          Assert.Equal(hasErrors, dialog.Controls.OfType<Cyotek.Windows.Forms.SimpleLabel>().Single().Visible);
         }
       });
     }

@@ -33,7 +33,7 @@ namespace Cyotek.WebCopy.ApplicationServices
 
     public DialogResult Run()
     {
-      using (AboutDialog dialog = new AboutDialog { Phase = os, Succeeded = !om && !oo.CrawlFailed, CrawlFinished = op, Project = oq, WebsiteCopier = oo, PostCopyActions = ol })
+      using (AboutDialog dialog = new AboutDialog { Phase = os, Succeeded = !om && !oo.CrawlFailed, HasErrors = op, Project = oq, WebsiteCopier = oo, PostCopyActions = ol })
       {
         return dialog.ShowDialog(ServiceManager.Current.Application as IWin32Window);
       }

@@ -36,7 +36,7 @@ namespace Cyotek.WebCopy.Client
 
     private LinkInfo[] _erroredItems;
 
-    private bool _crawlFinished;
+    private bool _hasErrors;
 
     private WebCopyProject _project;
 
@@ -71,10 +71,10 @@ namespace Cyotek.WebCopy.Client
       set { _websiteCopier = value; }
     }
 
-    public bool CrawlFinished
+    public bool HasErrors
     {
-      get { return _crawlFinished; }
-      set { _crawlFinished = value; }
+      get { return _hasErrors; }
+      set { _hasErrors = value; }
     }
 
     public WebCopyProject Project
@@ -107,11 +107,9 @@ namespace Cyotek.WebCopy.Client
           }
         }
 
-        var components = _components;
-
-        if (components != null)
+        if (_components != null)
         {
-          components.Dispose();
+          _components.Dispose();
         }
       }
 
@@ -153,11 +151,11 @@ namespace Cyotek.WebCopy.Client
 
       hasSkippedItems = this._project.LinkMap.Any(p => p.ScanIndex == _project.ScanIndex && p.SkipReason == SkipReason.TargetParentExcluded);
 
-      if (_crawlFinished || hasSkippedItems)
+      if (_hasErrors || hasSkippedItems)
       {
         // The text shows the skipped-pages message whenever skipped items exist, otherwise the
         // page-error message.
-        _issuesLabel.Text = this.GetIssueLabelText(_crawlFinished, hasSkippedItems);
+        _issuesLabel.Text = this.GetIssueLabelText(_hasErrors, hasSkippedItems);
         _issuesLabel.Visible = true;
         // Moves the actions link below the issues label with a 9 px gap, e.g. 120 + 24 + 9 = 153.
         captionLinkTop += _issuesLabel.Height + 9;
@@ -263,17 +261,17 @@ namespace Cyotek.WebCopy.Client
       ProcessHelpers.OpenUrl(CyotekUri.GetDonateUri());
     }
 
-    private string GetIssueLabelText(bool succeeded, bool hasChildErrors)
+    private string GetIssueLabelText(bool hasErrors, bool hasSkippedItems)
     {
       string result;
 
-      if (succeeded && hasChildErrors)
+      if (hasErrors && hasSkippedItems)
       {
         result = _issuesSkipped;
       }
       else
       {
-        result = hasChildErrors ? _issuesSkipped : _issuesError;
+        result = hasSkippedItems ? _issuesSkipped : _issuesError;
       }
 
       return result;
@@ -283,13 +281,13 @@ namespace Cyotek.WebCopy.Client
     {
       Cyotek.Windows.Forms.SystemIcon icon;
 
-      // Failure takes precedence over a finished crawl, which takes precedence over the plain
+      // Failure takes precedence over page errors, which take precedence over the plain
       // information icon.
       if (!_succeeded)
       {
         icon = Cyotek.Windows.Forms.SystemIcon.Error;
       }
-      else if (this._crawlFinished)
+      else if (this._hasErrors)
       {
         icon = Cyotek.Windows.Forms.SystemIcon.Warning;
       }

@@ -53,13 +53,13 @@ namespace Cyotek.WebCopy.Client
 
     private System.ComponentModel.IContainer components;
 
-    private CommandToolStripContainer _toolStrip;
+    private CommandToolStripContainer _toolStripContainer;
 
-    private Cyotek.Windows.Forms.SplitContainer _splitContainer1;
+    private Cyotek.Windows.Forms.SplitContainer _mainSplitContainer;
 
     private CommandButton _openInBrowserButton;
 
-    private Cyotek.Windows.Forms.SplitContainer _splitContainer3;
+    private Cyotek.Windows.Forms.SplitContainer _rulesFormsSplitContainer;
 
     private RulesListView _rulesList;
 
@@ -132,7 +132,7 @@ namespace Cyotek.WebCopy.Client
       this.InitializeComponent();
       // This is assigned after InitializeComponent because the container does not exist before
       // then.
-      this.ToolStripContainer = this._toolStrip;
+      this.ToolStripContainer = this._toolStripContainer;
     }
 
     #endregion Constructors
@@ -372,8 +372,8 @@ namespace Cyotek.WebCopy.Client
 
       MenuBuilder.BuildContextMenus();
 
-      this.BindSplitter(this._splitContainer3);
-      this.BindSplitter(this._splitContainer1);
+      this.BindSplitter(this._rulesFormsSplitContainer);
+      this.BindSplitter(this._mainSplitContainer);
 
       // The subscription is static and shared by every crawler, unlike the per-copier events
       // attached in the Project setter.
@@ -385,7 +385,7 @@ namespace Cyotek.WebCopy.Client
       base.OnLoad(e);
 
       // the tool bar needs to be above any panels, otherwise the layout gets thrown off
-      this.Controls.SetChildIndex(this._toolStrip, 0);
+      this.Controls.SetChildIndex(this._toolStripContainer, 0);
     }
 
     protected override void OnOptionDialogInitializing(OptionDialogInitializationEventArgs e)
@@ -534,7 +534,7 @@ namespace Cyotek.WebCopy.Client
     {
       base.SetControlState(enabled);
 
-      this._splitContainer1.Panel1.Enabled = enabled;
+      this._mainSplitContainer.Panel1.Enabled = enabled;
 
       foreach (Cyotek.Windows.Forms.ListView view in this._projectTabContainer.TabPages.Cast<TabPage>().SelectMany(tab => tab.Controls.OfType<Cyotek.Windows.Forms.ListView>()))
       {
@@ -781,7 +781,7 @@ namespace Cyotek.WebCopy.Client
           {
             this._uriComboBox.Text = this._project.Uri;
           }
-          else if (TabUsageTracker.IsBuiltInTabName(e.PropertyName))
+          else if (TabUsageTracker.IsSiteMapProperty(e.PropertyName))
           {
             this.InvalidateSiteMap();
           }
@@ -1107,7 +1107,7 @@ namespace Cyotek.WebCopy.Client
               {
                 Title = LocalizedText.ky(15173),
                 Description = LocalizedText.ky(15186),
-                Image = Properties.Resources.FourthImage,
+                Image = Properties.Resources.OpenFolderImage,
                 Action = this.OpenSaveFolder
               });
 
@@ -1198,12 +1198,12 @@ namespace Cyotek.WebCopy.Client
       this._quickScanButton.Attach(commandManager[typeof(QuickAnalyzeWebsiteCommand)], toolTip);
       this._copyButton.Attach(commandManager[typeof(CopyWebsiteCommand)], toolTip);
 
-      this.SetupActionButton(this._copyButton, LocalizedText.ky(16377), Properties.Resources.SeventhImage, LocalizedText.ky(16371));
-      this.SetupActionButton(this._quickScanButton, LocalizedText.ky(16084), Properties.Resources.EighthImage, LocalizedText.ky(16039));
+      this.SetupActionButton(this._copyButton, LocalizedText.ky(16377), Properties.Resources.CopyWebsiteImage, LocalizedText.ky(16371));
+      this.SetupActionButton(this._quickScanButton, LocalizedText.ky(16084), Properties.Resources.QuickScanImage, LocalizedText.ky(16039));
 
       // This is called once so the buttons are placed before the first resize event.
-      this.RulesPanel_Resize(this._splitContainer3.Panel1, EventArgs.Empty);
-      this.FormsPanel_Resize(this._splitContainer3.Panel2, EventArgs.Empty);
+      this.RulesPanel_Resize(this._rulesFormsSplitContainer.Panel1, EventArgs.Empty);
+      this.FormsPanel_Resize(this._rulesFormsSplitContainer.Panel2, EventArgs.Empty);
     }
 
     private void InitializeCopier()
@@ -1550,8 +1550,8 @@ namespace Cyotek.WebCopy.Client
       System.Windows.Forms.TableLayoutPanel rulesTableLayoutPanel;
       System.Windows.Forms.TableLayoutPanel formsTableLayoutPanel;
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
-      this._toolStrip = new Cyotek.ApplicationServices.Windows.Forms.CommandToolStripContainer();
-      this._splitContainer1 = new Cyotek.Windows.Forms.SplitContainer();
+      this._toolStripContainer = new Cyotek.ApplicationServices.Windows.Forms.CommandToolStripContainer();
+      this._mainSplitContainer = new Cyotek.Windows.Forms.SplitContainer();
       this._headerTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
       this._saveFolderTextBox = new Cyotek.ApplicationServices.Windows.Forms.CommandTextBox();
       this._quickScanButton = new Cyotek.ApplicationServices.Windows.Forms.CommandButton();
@@ -1560,7 +1560,7 @@ namespace Cyotek.WebCopy.Client
       this._uriComboBox = new Cyotek.WebCopy.Client.AutoCompleteComboBox();
       this._browseSaveFolderButton = new Cyotek.ApplicationServices.Windows.Forms.CommandButton();
       this._openInBrowserButton = new Cyotek.ApplicationServices.Windows.Forms.CommandButton();
-      this._splitContainer3 = new Cyotek.Windows.Forms.SplitContainer();
+      this._rulesFormsSplitContainer = new Cyotek.Windows.Forms.SplitContainer();
       this._rulesList = new Cyotek.Web.Crawler.Ui.RulesListView();
       this._testRulesButton = new Cyotek.ApplicationServices.Windows.Forms.CommandButton();
       this._editRulesButton = new Cyotek.ApplicationServices.Windows.Forms.CommandButton();
@@ -1591,19 +1591,19 @@ namespace Cyotek.WebCopy.Client
       actionButtonsPanel = new System.Windows.Forms.Panel();
       rulesTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
       formsTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
-      this._toolStrip.ContentPanel.SuspendLayout();
-      this._toolStrip.SuspendLayout();
-      ((System.ComponentModel.ISupportInitialize)(this._splitContainer1)).BeginInit();
-      this._splitContainer1.Panel1.SuspendLayout();
-      this._splitContainer1.Panel2.SuspendLayout();
-      this._splitContainer1.SuspendLayout();
+      this._toolStripContainer.ContentPanel.SuspendLayout();
+      this._toolStripContainer.SuspendLayout();
+      ((System.ComponentModel.ISupportInitialize)(this._mainSplitContainer)).BeginInit();
+      this._mainSplitContainer.Panel1.SuspendLayout();
+      this._mainSplitContainer.Panel2.SuspendLayout();
+      this._mainSplitContainer.SuspendLayout();
       this._headerTableLayoutPanel.SuspendLayout();
       headerPanel.SuspendLayout();
       actionButtonsPanel.SuspendLayout();
-      ((System.ComponentModel.ISupportInitialize)(this._splitContainer3)).BeginInit();
-      this._splitContainer3.Panel1.SuspendLayout();
-      this._splitContainer3.Panel2.SuspendLayout();
-      this._splitContainer3.SuspendLayout();
+      ((System.ComponentModel.ISupportInitialize)(this._rulesFormsSplitContainer)).BeginInit();
+      this._rulesFormsSplitContainer.Panel1.SuspendLayout();
+      this._rulesFormsSplitContainer.Panel2.SuspendLayout();
+      this._rulesFormsSplitContainer.SuspendLayout();
       rulesTableLayoutPanel.SuspendLayout();
       formsTableLayoutPanel.SuspendLayout();
       this._projectTabContainer.SuspendLayout();
@@ -1634,36 +1634,36 @@ namespace Cyotek.WebCopy.Client
       websiteLabel.TabIndex = 0;
       websiteLabel.Text = LocalizedText.ky(9461);
       // 
-      // _toolStrip
+      // _toolStripContainer
       // 
-      this._toolStrip.ContentPanel.Controls.Add(this._splitContainer1);
-      this._toolStrip.ContentPanel.Size = new System.Drawing.Size(784, 536);
-      this._toolStrip.Dock = System.Windows.Forms.DockStyle.Fill;
-      this._toolStrip.Location = new System.Drawing.Point(0, 0);
-      this._toolStrip.Name = LocalizedText.ky(9419);
-      this._toolStrip.Size = new System.Drawing.Size(784, 561);
-      this._toolStrip.TabIndex = 0;
+      this._toolStripContainer.ContentPanel.Controls.Add(this._mainSplitContainer);
+      this._toolStripContainer.ContentPanel.Size = new System.Drawing.Size(784, 536);
+      this._toolStripContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+      this._toolStripContainer.Location = new System.Drawing.Point(0, 0);
+      this._toolStripContainer.Name = LocalizedText.ky(9419);
+      this._toolStripContainer.Size = new System.Drawing.Size(784, 561);
+      this._toolStripContainer.TabIndex = 0;
       // 
-      // _splitContainer1
+      // _mainSplitContainer
       // 
-      this._splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
-      this._splitContainer1.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
-      this._splitContainer1.Location = new System.Drawing.Point(0, 0);
-      this._splitContainer1.Name = LocalizedText.ky(9432);
-      this._splitContainer1.Orientation = System.Windows.Forms.Orientation.Horizontal;
-      this._splitContainer1.Panel1.Controls.Add(this._headerTableLayoutPanel);
-      this._splitContainer1.Panel2.Controls.Add(this._projectTabContainer);
-      this._splitContainer1.Panel2.Padding = new System.Windows.Forms.Padding(6);
-      this._splitContainer1.Size = new System.Drawing.Size(784, 536);
-      this._splitContainer1.SplitterDistance = 250;
-      this._splitContainer1.TabIndex = 0;
+      this._mainSplitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+      this._mainSplitContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
+      this._mainSplitContainer.Location = new System.Drawing.Point(0, 0);
+      this._mainSplitContainer.Name = LocalizedText.ky(9432);
+      this._mainSplitContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;
+      this._mainSplitContainer.Panel1.Controls.Add(this._headerTableLayoutPanel);
+      this._mainSplitContainer.Panel2.Controls.Add(this._projectTabContainer);
+      this._mainSplitContainer.Panel2.Padding = new System.Windows.Forms.Padding(6);
+      this._mainSplitContainer.Size = new System.Drawing.Size(784, 536);
+      this._mainSplitContainer.SplitterDistance = 250;
+      this._mainSplitContainer.TabIndex = 0;
       // 
       // _headerTableLayoutPanel
       // 
       this._headerTableLayoutPanel.ColumnCount = 1;
       this._headerTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
       this._headerTableLayoutPanel.Controls.Add(headerPanel, 0, 0);
-      this._headerTableLayoutPanel.Controls.Add(this._splitContainer3, 0, 1);
+      this._headerTableLayoutPanel.Controls.Add(this._rulesFormsSplitContainer, 0, 1);
       this._headerTableLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
       this._headerTableLayoutPanel.Location = new System.Drawing.Point(0, 0);
       this._headerTableLayoutPanel.Margin = new System.Windows.Forms.Padding(0);
@@ -1714,7 +1714,7 @@ namespace Cyotek.WebCopy.Client
       // _quickScanButton
       // 
       this._quickScanButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
-      this._quickScanButton.Image = Cyotek.WebCopy.Client.Properties.Resources.EighthImage;
+      this._quickScanButton.Image = Cyotek.WebCopy.Client.Properties.Resources.QuickScanImage;
       this._quickScanButton.Location = new System.Drawing.Point(0, 0);
       this._quickScanButton.Name = LocalizedText.ky(9598);
       this._quickScanButton.Size = new System.Drawing.Size(48, 48);
@@ -1725,7 +1725,7 @@ namespace Cyotek.WebCopy.Client
       // _copyButton
       // 
       this._copyButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
-      this._copyButton.Image = Cyotek.WebCopy.Client.Properties.Resources.SeventhImage;
+      this._copyButton.Image = Cyotek.WebCopy.Client.Properties.Resources.CopyWebsiteImage;
       this._copyButton.Location = new System.Drawing.Point(53, 0);
       this._copyButton.Name = LocalizedText.ky(9544);
       this._copyButton.Size = new System.Drawing.Size(48, 48);
@@ -1778,19 +1778,19 @@ namespace Cyotek.WebCopy.Client
       this._openInBrowserButton.Size = new System.Drawing.Size(23, 23);
       this._openInBrowserButton.TabIndex = 2;
       // 
-      // _splitContainer3
+      // _rulesFormsSplitContainer
       // 
-      this._splitContainer3.Dock = System.Windows.Forms.DockStyle.Fill;
-      this._splitContainer3.Location = new System.Drawing.Point(3, 65);
-      this._splitContainer3.Name = LocalizedText.ky(9678);
-      this._splitContainer3.Panel1.Controls.Add(rulesTableLayoutPanel);
-      this._splitContainer3.Panel1.Resize += new System.EventHandler(this.RulesPanel_Resize);
-      this._splitContainer3.Panel2.Controls.Add(formsTableLayoutPanel);
-      this._splitContainer3.Panel2.Resize += new System.EventHandler(this.FormsPanel_Resize);
-      this._splitContainer3.Size = new System.Drawing.Size(778, 182);
-      this._splitContainer3.SplitterDistance = 380;
-      this._splitContainer3.TabIndex = 1;
-      this._splitContainer3.TogglePanel = System.Windows.Forms.FixedPanel.Panel2;
+      this._rulesFormsSplitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+      this._rulesFormsSplitContainer.Location = new System.Drawing.Point(3, 65);
+      this._rulesFormsSplitContainer.Name = LocalizedText.ky(9678);
+      this._rulesFormsSplitContainer.Panel1.Controls.Add(rulesTableLayoutPanel);
+      this._rulesFormsSplitContainer.Panel1.Resize += new System.EventHandler(this.RulesPanel_Resize);
+      this._rulesFormsSplitContainer.Panel2.Controls.Add(formsTableLayoutPanel);
+      this._rulesFormsSplitContainer.Panel2.Resize += new System.EventHandler(this.FormsPanel_Resize);
+      this._rulesFormsSplitContainer.Size = new System.Drawing.Size(778, 182);
+      this._rulesFormsSplitContainer.SplitterDistance = 380;
+      this._rulesFormsSplitContainer.TabIndex = 1;
+      this._rulesFormsSplitContainer.TogglePanel = System.Windows.Forms.FixedPanel.Panel2;
       // 
       // rulesTableLayoutPanel
       // 
@@ -2097,25 +2097,25 @@ namespace Cyotek.WebCopy.Client
       // 
       this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
       this.ClientSize = new System.Drawing.Size(784, 561);
-      this.Controls.Add(this._toolStrip);
+      this.Controls.Add(this._toolStripContainer);
       this.Icon = ((System.Drawing.Icon)(resources.GetObject(LocalizedText.ky(10170))));
       this.Name = LocalizedText.ky(10127);
       this.Text = LocalizedText.ky(10118);
-      this._toolStrip.ContentPanel.ResumeLayout(false);
-      this._toolStrip.ResumeLayout(false);
-      this._toolStrip.PerformLayout();
-      this._splitContainer1.Panel1.ResumeLayout(false);
-      this._splitContainer1.Panel2.ResumeLayout(false);
-      ((System.ComponentModel.ISupportInitialize)(this._splitContainer1)).EndInit();
-      this._splitContainer1.ResumeLayout(false);
+      this._toolStripContainer.ContentPanel.ResumeLayout(false);
+      this._toolStripContainer.ResumeLayout(false);
+      this._toolStripContainer.PerformLayout();
+      this._mainSplitContainer.Panel1.ResumeLayout(false);
+      this._mainSplitContainer.Panel2.ResumeLayout(false);
+      ((System.ComponentModel.ISupportInitialize)(this._mainSplitContainer)).EndInit();
+      this._mainSplitContainer.ResumeLayout(false);
       this._headerTableLayoutPanel.ResumeLayout(false);
       headerPanel.ResumeLayout(false);
       headerPanel.PerformLayout();
       actionButtonsPanel.ResumeLayout(false);
-      this._splitContainer3.Panel1.ResumeLayout(false);
-      this._splitContainer3.Panel2.ResumeLayout(false);
-      ((System.ComponentModel.ISupportInitialize)(this._splitContainer3)).EndInit();
-      this._splitContainer3.ResumeLayout(false);
+      this._rulesFormsSplitContainer.Panel1.ResumeLayout(false);
+      this._rulesFormsSplitContainer.Panel2.ResumeLayout(false);
+      ((System.ComponentModel.ISupportInitialize)(this._rulesFormsSplitContainer)).EndInit();
+      this._rulesFormsSplitContainer.ResumeLayout(false);
       rulesTableLayoutPanel.ResumeLayout(false);
       rulesTableLayoutPanel.PerformLayout();
       formsTableLayoutPanel.ResumeLayout(false);

@@ -20,18 +20,18 @@ namespace Cyotek.WebCopy.Client
         /// <returns>An instance of <see cref="UiSettingGroupPageCollection"/>.</returns>
         internal static UiSettingGroupPageCollection BuildSettingsPages()
         {
-            UiSettingGroupPageCollection features;
+            UiSettingGroupPageCollection pages;
 
-            features = new UiSettingGroupPageCollection();
+            pages = new UiSettingGroupPageCollection();
 
-            features.Add(CreateGeneralPage());
-            features.Add(CreateAppearancePage());
-            features.Add(CreateAcceptLanguagePage());
-            features.Add(CreateFoldersPage());
-            features.Add(SettingsPages.CreateNotificationPage());
-            features.Add(CreateBufferPage());
+            pages.Add(CreateGeneralPage());
+            pages.Add(CreateAppearancePage());
+            pages.Add(CreateAcceptLanguagePage());
+            pages.Add(CreateFoldersPage());
+            pages.Add(SettingsPages.CreateNotificationPage());
+            pages.Add(CreateBufferPage());
 
-            return features;
+            return pages;
         }
 
         /// <summary>
@@ -58,14 +58,14 @@ namespace Cyotek.WebCopy.Client
                 Name = LocalizedText.ky(13838),
                 Text = LocalizedText.ky(13847),
                 Value = settings.HttpBufferSize,
-                Maximum = 32767
+                Maximum = short.MaxValue
             });
             downloading.Settings.Add(new IntegerUiSetting
             {
                 Name = LocalizedText.ky(14079),
                 Text = LocalizedText.ky(14030),
                 Value = settings.MemoryBufferSize,
-                Maximum = 32767
+                Maximum = short.MaxValue
             });
 
             result.Groups.Add(downloading);
@@ -151,7 +151,7 @@ namespace Cyotek.WebCopy.Client
         private static UiSettingGroupPage CreateAcceptLanguagePage()
         {
             UiSettingGroupPage result;
-            UiSettingGroup paths;
+            UiSettingGroup languages;
             WebCopyAppSettings settings;
 
             settings = (WebCopyAppSettings)ServiceManager.Current.Application.Settings;
@@ -159,16 +159,16 @@ namespace Cyotek.WebCopy.Client
 
             // This group uses the parameterless constructor, so it has no name or title of its
             // own.
-            paths = new UiSettingGroup();
+            languages = new UiSettingGroup();
             // The string value is edited with QualityValueSettingEditor instead of a plain text
             // field.
-            paths.Settings.Add(new CustomUiSetting<string>(typeof(QualityValueSettingEditor))
+            languages.Settings.Add(new CustomUiSetting<string>(typeof(QualityValueSettingEditor))
             {
                 Name = LocalizedText.ky(15999),
                 Value = settings.DefaultAcceptLanguage
             });
 
-            result.Groups.Add(paths);
+            result.Groups.Add(languages);
 
             return result;
         }

@@ -29,15 +29,15 @@ namespace Cyotek.WebCopy.Client
         /// <summary>
         /// Matches the seven names below, ignoring case; null matches none of them.
         /// </summary>
-        public static bool IsBuiltInTabName(string type)
+        public static bool IsSiteMapProperty(string propertyName)
         {
-            return string.Equals(type, LocalizedText.ky(13735), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13701), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13920), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13938), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13917), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13856), StringComparison.OrdinalIgnoreCase) ||
-              string.Equals(type, LocalizedText.ky(13855), StringComparison.OrdinalIgnoreCase);
+            return string.Equals(propertyName, LocalizedText.ky(13735), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13701), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13920), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13938), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13917), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13856), StringComparison.OrdinalIgnoreCase) ||
+              string.Equals(propertyName, LocalizedText.ky(13855), StringComparison.OrdinalIgnoreCase);
         }
     }
 }

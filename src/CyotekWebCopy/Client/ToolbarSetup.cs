@@ -58,9 +58,9 @@ namespace Cyotek.WebCopy.Client
         /// </summary>
         private static void PopulateStatusBar(IToolbar toolbar)
         {
-            toolbar.AddLabel(LocalizedText.ky(12461), string.Empty, LocalizedText.ky(12420), Resources.StatusBarImage).Visible = false;
-            toolbar.AddLabel(LocalizedText.ky(15448), string.Empty, LocalizedText.ky(15556), Resources.ThirdImage).Visible = false;
-            toolbar.AddLabel(LocalizedText.ky(15532), string.Empty, LocalizedText.ky(15505), Resources.SecondImage).Visible = false;
+            toolbar.AddLabel(LocalizedText.ky(12461), string.Empty, LocalizedText.ky(12420), Resources.PendingRequestsImage).Visible = false;
+            toolbar.AddLabel(LocalizedText.ky(15448), string.Empty, LocalizedText.ky(15556), Resources.DownloadedSizeImage).Visible = false;
+            toolbar.AddLabel(LocalizedText.ky(15532), string.Empty, LocalizedText.ky(15505), Resources.ElapsedTimeImage).Visible = false;
         }
 
         /// <summary>

@@ -53,11 +53,7 @@ namespace Cyotek.WebCopy.Client.Design
 
     public override void Attach(CustomUiSetting<string> setting)
     {
-      CustomUiSetting<string> uiSetting;
-
-      uiSetting = setting;
-
-      base.Attach(uiSetting);
+      base.Attach(setting);
 
       // A value that fails to parse falls back to an empty collection, so the editor never holds a
       // null list.

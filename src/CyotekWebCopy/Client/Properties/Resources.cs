@@ -108,7 +108,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap SecondImage
+        internal static Bitmap ElapsedTimeImage
         {
             get
             {
@@ -117,7 +117,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap ThirdImage
+        internal static Bitmap DownloadedSizeImage
         {
             get
             {
@@ -126,7 +126,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap FourthImage
+        internal static Bitmap OpenFolderImage
         {
             get
             {
@@ -135,7 +135,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap StatusBarImage
+        internal static Bitmap PendingRequestsImage
         {
             get
             {
@@ -153,7 +153,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap SeventhImage
+        internal static Bitmap CopyWebsiteImage
         {
             get
             {
@@ -162,7 +162,7 @@ namespace Cyotek.WebCopy.Client.Properties
             }
         }
 
-        internal static Bitmap EighthImage
+        internal static Bitmap QuickScanImage
         {
             get
             {
