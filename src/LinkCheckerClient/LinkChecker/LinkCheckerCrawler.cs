@@ -1,6 +1,7 @@
 using System;
 using Cyotek.Net.Http;
 using Cyotek.Web.Crawler;
+using Cyotek.Web.Crawler.DocumentCrawlers;
 using Cyotek.WebCopy.Client;
 
 namespace Cyotek.WebCopy.LinkChecker
@@ -16,7 +17,7 @@ namespace Cyotek.WebCopy.LinkChecker
     /// <summary>
     /// One key shared by every instance, used to look up LinkProcessed handlers in the Events list.
     /// </summary>
-    private static readonly object EventProcessed = new object();
+    private static readonly object EventLinkProcessed = new object();
 
     #endregion
 
@@ -50,8 +51,8 @@ namespace Cyotek.WebCopy.LinkChecker
       };
 
       // register the crawlers we're using - HTML and CSS
-      _ = this.DocumentCrawlers.Register("text/html", typeof(Cyotek.Web.Crawler.DocumentCrawlers.AdvancedHtmlLinkCrawler));
-      _ = this.DocumentCrawlers.Register("text/css", typeof(Cyotek.Web.Crawler.DocumentCrawlers.CssLinkCrawler));
+      this.DocumentCrawlers.Register("text/html", typeof(AdvancedHtmlLinkCrawler));
+      this.DocumentCrawlers.Register("text/css", typeof(CssLinkCrawler));
       this.AcceptAllContentTypes = true;
 
       // Related, sibling and parent hosts are all checked unless a caller turns them off.
@@ -68,8 +69,8 @@ namespace Cyotek.WebCopy.LinkChecker
 
     public event EventHandler<LinkInfoEventArgs> LinkProcessed
     {
-      add => base.Events.AddHandler(LinkCheckerCrawler.EventProcessed, value);
-      remove => base.Events.RemoveHandler(LinkCheckerCrawler.EventProcessed, value);
+      add => base.Events.AddHandler(LinkCheckerCrawler.EventLinkProcessed, value);
+      remove => base.Events.RemoveHandler(LinkCheckerCrawler.EventLinkProcessed, value);
     }
 
     #endregion
@@ -147,13 +148,11 @@ namespace Cyotek.WebCopy.LinkChecker
     protected override void OnProcessed(UriEventArgs e)
     {
       LinkInfo linkInfo;
-      bool result;
 
       linkInfo = this.Settings.LinkMap[e.Uri];
-      result = UriHelpers.IsHttpOrHttps(linkInfo.Uri);
 
       // Links that are not http or https are never requested. They only add to the ignored count.
-      if(result)
+      if(UriHelpers.IsHttpOrHttps(linkInfo.Uri))
       {
         linkInfo.HttpStatus = this.GetHttpStatus(e);
 
@@ -186,7 +185,7 @@ namespace Cyotek.WebCopy.LinkChecker
 
       // Handlers receive the LinkInfo after its status has been set and before the base processing
       // runs.
-      this.OnProcessed(new LinkInfoEventArgs(linkInfo));
+      this.OnLinkProcessed(new LinkInfoEventArgs(linkInfo));
 
       base.OnProcessed(e);
     }
@@ -309,11 +308,11 @@ namespace Cyotek.WebCopy.LinkChecker
 
     #region Event Dispatchers
 
-    private void OnProcessed(LinkInfoEventArgs e)
+    private void OnLinkProcessed(LinkInfoEventArgs e)
     {
       EventHandler<LinkInfoEventArgs> handler;
 
-      handler = (EventHandler<LinkInfoEventArgs>)this.Events[LinkCheckerCrawler.EventProcessed];
+      handler = (EventHandler<LinkInfoEventArgs>)this.Events[LinkCheckerCrawler.EventLinkProcessed];
 
       if(handler != null)
       {

@@ -37,17 +37,13 @@ namespace Cyotek.WebCopy.LinkCheckerClient
     /// </summary>
     protected virtual void FillMenu()
     {
-      ComboBox.ObjectCollection items;
-
-      items = this.Items;
-
-      items.Clear();
+      this.Items.Clear();
 
       if(this.MostRecentlyUsed != null)
       {
         foreach(string item in this.MostRecentlyUsed)
         {
-          _ = this.Items.Add(item);
+          this.Items.Add(item);
         }
 
         if(this.Items.Count > 0)
