@@ -1,5 +1,5 @@
 // Stand-in: the program hides its own strings behind these accessors. None is decoded here;
-// each id comes back as the token "#" + id (see GAPS.md section 2).
+// each id comes back as the token "#" + id.
 namespace Cyotek
 {
   public static class LocalizedText

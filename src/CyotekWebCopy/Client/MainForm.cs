@@ -243,9 +243,7 @@ namespace Cyotek.WebCopy.Client
     protected override bool ConfirmCloseFile()
     {
       // A project cannot be closed or replaced while a crawl is running.
-      var result = !this._isBusy && base.ConfirmCloseFile();
-
-      return result;
+      return !this._isBusy && base.ConfirmCloseFile();
     }
 
     protected override void Dispose(bool disposing)
@@ -478,11 +476,7 @@ namespace Cyotek.WebCopy.Client
     {
       this._commandLine = new WebCopyCommandLineOptions(CommandLineTokenizer.Default);
 
-      WebCopyProject project;
-
-      project = this._project;
-
-      CommandLineSettingsApplier.ApplyProjectOptions(project, this._commandLine);
+      CommandLineSettingsApplier.ApplyProjectOptions(this._project, this._commandLine);
 
       // Analyze takes precedence over Download. The options are applied to the current project
       // before either one starts.
